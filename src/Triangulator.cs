@@ -1,0 +1,142 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class Triangulator {
+    /** reference to the array with points*/
+    List<Vector2> m_points = new List<Vector2>();
+
+    /** class constructor	*/
+    public Triangulator(Vector2[] points) {
+        // Allocate a new array and copy the points over. We don't want
+        // to modify the actual points array
+        m_points = new List<Vector2>(points);
+    }
+
+    /** Triangulation function
+    * This function returns a new array of integers containing the indices for the triangles
+    * to be rendered.
+    *
+    * It will run the A-Ear algorithm to create these indices.
+    */
+    public int[] Triangulate() {
+        List<int> indices = new List<int>();
+
+        int n = m_points.Count;
+        if (n < 3)
+            return indices.ToArray();
+
+        int[] V = new int[n];
+        if (Area() > 0) {
+            for (int v = 0; v < n; v++)
+                V[v] = v;
+        }
+        else {
+            for (int v = 0; v < n; v++)
+                V[v] = n - 1 - v;
+        }
+
+        int nv = n;
+        int count = 2 * nv; /* error detection */
+        int index = 0;
+        for (int v = nv - 1; nv > 2;) {
+            /* if we loop, it is probably a non-simple polygon */
+            if (0 >= (count--)) {
+                //** Triangulate: ERROR - probable bad polygon!
+                return indices.ToArray();
+            }
+
+            /* three consecutive vertices in current polygon, <u,v,w> */
+            int u = v;
+            if (nv <= u)
+                u = 0; /* previous */
+            v = u + 1;
+            if (nv <= v)
+                v = 0; /* new v	*/
+            int w = v + 1;
+            if (nv <= w)
+                w = 0; /* next	 */
+
+            if (Snip(u, v, w, nv, V)) {
+                /* true names of the vertices */
+                int a = V[u];
+                int b = V[v];
+                int c = V[w];
+
+                /*output Triangle	*/
+                indices.Add(a);
+                indices.Add(b);
+                indices.Add(c);
+
+                index++;
+                /* remove v from the remaining polygon */
+                int s = v;
+                for (int t = v + 1; t < nv; s++, t++) {
+                    V[s] = V[t];
+                }
+                nv--;
+                /* resest error detection counter	*/
+                count = 2 * nv;
+            }
+        }
+
+        // Cache the order so we can achieve a correct normal calculation
+        indices.Reverse();
+
+        return indices.ToArray();
+    }
+
+    /** Compute the area of the polygon */
+    private float Area() {
+        int n = m_points.Count; float A = 0.0f;
+
+        for (int p = n - 1, q = 0; q < n; p = q++) {
+            Vector2 pval = m_points[p];
+            Vector2 qval = m_points[q];
+
+            A += pval.x * qval.y - qval.x * pval.y;
+        }
+
+        return (A * 0.5f);
+    }
+
+    private bool Snip(int u, int v, int w, int n, int[] V) {
+        int p;
+
+        Vector2 A = m_points[V[u]];
+        Vector2 B = m_points[V[v]];
+        Vector2 C = m_points[V[w]];
+
+        if (Mathf.Epsilon > (((B.x - A.x) * (C.y - A.y)) - ((B.y - A.y) * (C.x - A.x))))
+            return false;
+
+        // check if any points are within this area.	
+        for (p = 0; p < n; p++) {
+            if ((p == u) || (p == v) || (p == w))
+                continue;
+            Vector2 P = m_points[V[p]];
+            if (InsideTriangle(A, B, C, P))
+                return false;
+        }
+
+        return true;
+    }
+
+    private bool InsideTriangle(Vector2 A, Vector2 B, Vector2 C, Vector2 P) {
+        float ax, ay, bx, by, cx, cy, apx, apy, bpx, bpy, cpx, cpy;
+        float cCROSSap, bCROSScp, aCROSSbp;
+
+        ax = C.x - B.x; ay = C.y - B.y;
+        bx = A.x - C.x; by = A.y - C.y;
+        cx = B.x - A.x; cy = B.y - A.y;
+        apx = P.x - A.x; apy = P.y - A.y;
+        bpx = P.x - B.x; bpy = P.y - B.y;
+        cpx = P.x - C.x; cpy = P.y - C.y;
+
+        aCROSSbp = ax * bpy - ay * bpx;
+        cCROSSap = cx * apy - cy * apx;
+        bCROSScp = bx * cpy - by * cpx;
+
+        return ((aCROSSbp >= 0.0f) && (bCROSScp >= 0.0f) && (cCROSSap >= 0.0f));
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class UnityScreenshot : MonoBehaviour 
+{
+
+	private void OnMouseDown() 
+	{
+		ScreenCapture.CaptureScreenshot(gameObject.name + ".png");
+	}
+
+}
