@@ -1,0 +1,10 @@
+public enum CameraState
+{
+    none = 0,
+    draging,
+    animating,
+    following,
+    inertiaDrag,
+    pinchZoom,
+    zoomOut
+}

@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The set-up of the next game, kept from the menu to the scene loader.
+/// </summary>
+public class NewGameData
+{
+    private static NewGameData instance;
+
+    public static NewGameData Instance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                instance = new NewGameData();
+            }
+
+            return instance;
+        }
+    }
+
+    private NewGameData()
+    {
+    }
+
+    public int MapNumber { get; set; } = 1;
+
+    public bool MultiplayerGame { get; set; }
+
+    public bool GoodTokens { get; set; }
+
+    public bool ThreeGamesSet { get; set; }
+
+    public bool MountainsExpansionRules { get; set; }
+
+    public List<int> MapNumbers
+    {
+        get
+        {
+            throw new System.NotImplementedException("issue 4");
+        }
+    }
+
+    public List<PlayerSetupData> PlayersData { get; set; } = new List<PlayerSetupData>();
+}

@@ -1,0 +1,7 @@
+public enum WindowToLoad
+{
+    MainMenu = 0,
+    Settings,
+    Help,
+    MultiplayerRooms
+}

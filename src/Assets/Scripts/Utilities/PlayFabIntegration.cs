@@ -1,0 +1,26 @@
+/// <summary>
+/// The game's log-in to PlayFab, which gives the PlayFab id of the user.
+/// </summary>
+public class PlayFabIntegration
+{
+    private static PlayFabIntegration instance;
+
+    public static PlayFabIntegration PlayFabIntegrationInstance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                instance = new PlayFabIntegration();
+            }
+
+            return instance;
+        }
+    }
+
+    private PlayFabIntegration()
+    {
+    }
+
+    public string PlayfabId { get; private set; } = string.Empty;
+}

@@ -1,0 +1,159 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+/// <summary>
+/// Base of the pop-up windows. A hidden window stays active and hides through its CanvasGroup.
+/// </summary>
+public class PopUpWindow : MonoBehaviour
+{
+    public delegate void OnCloseWindowWithConfirmOptionHandler(bool userConfirmedAction);
+
+    protected event OnCloseWindowWithConfirmOptionHandler OnCloseWindowWithConfirmOption;
+
+    [SerializeField]
+    protected CanvasGroup popUpCanvasGroup;
+
+    [SerializeField]
+    protected Text TitleLabel;
+
+    [SerializeField]
+    protected Button confirmButton;
+
+    [SerializeField]
+    protected Button cancelButton;
+
+    [SerializeField]
+    protected UIOnClickEventDetector backgroundClickDetector;
+
+    private bool visible = false;
+    private UnityAction confirmButtonAction;
+    private UnityAction cancelButtonAction;
+
+    public bool IsVisbile
+    {
+        get
+        {
+            return visible;
+        }
+    }
+
+    protected virtual void Start()
+    {
+        findCanvasGroup();
+        applyVisibility();
+
+        if (confirmButton != null)
+        {
+            confirmButtonAction = () => OnConfirmButtonClicked();
+            confirmButton.onClick.AddListener(confirmButtonAction);
+        }
+
+        if (cancelButton != null)
+        {
+            cancelButtonAction = () => OnCancelButtonClicked();
+            cancelButton.onClick.AddListener(cancelButtonAction);
+        }
+
+        if (backgroundClickDetector != null)
+        {
+            backgroundClickDetector.OnClick += OnBackgroundClicked;
+        }
+    }
+
+    protected virtual void OnDestroy()
+    {
+        if (confirmButton != null && confirmButtonAction != null)
+        {
+            confirmButton.onClick.RemoveListener(confirmButtonAction);
+        }
+
+        if (cancelButton != null && cancelButtonAction != null)
+        {
+            cancelButton.onClick.RemoveListener(cancelButtonAction);
+        }
+
+        if (backgroundClickDetector != null)
+        {
+            backgroundClickDetector.OnClick -= OnBackgroundClicked;
+        }
+    }
+
+    public virtual void Close()
+    {
+        if (visible)
+        {
+            OnCloseWindowWithConfirmOption = null;
+        }
+
+        setVisible(false);
+    }
+
+    protected void showWindow()
+    {
+        setVisible(true);
+    }
+
+    protected IEnumerator closeWindowAnimation()
+    {
+        setVisible(false);
+
+        yield break;
+    }
+
+    protected virtual void OnBackgroundClicked(GameObject clickedGameObject)
+    {
+        OnCancelButtonClicked();
+    }
+
+    protected virtual void OnCancelButtonClicked()
+    {
+        if (OnCloseWindowWithConfirmOption != null)
+        {
+            OnCloseWindowWithConfirmOption(false);
+        }
+
+        Close();
+    }
+
+    protected virtual void OnConfirmButtonClicked()
+    {
+        if (OnCloseWindowWithConfirmOption != null)
+        {
+            OnCloseWindowWithConfirmOption(true);
+        }
+
+        Close();
+    }
+
+    private void setVisible(bool visible)
+    {
+        this.visible = visible;
+        findCanvasGroup();
+        applyVisibility();
+    }
+
+    private void findCanvasGroup()
+    {
+        if (popUpCanvasGroup == null)
+        {
+            popUpCanvasGroup = GetComponent<CanvasGroup>();
+
+            if (popUpCanvasGroup == null)
+            {
+                popUpCanvasGroup = gameObject.AddComponent<CanvasGroup>();
+            }
+        }
+    }
+
+    private void applyVisibility()
+    {
+        if (popUpCanvasGroup != null)
+        {
+            popUpCanvasGroup.alpha = visible ? 1f : 0f;
+            popUpCanvasGroup.blocksRaycasts = visible;
+            popUpCanvasGroup.interactable = visible;
+        }
+    }
+}

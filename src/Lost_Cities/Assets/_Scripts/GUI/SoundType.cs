@@ -1,0 +1,9 @@
+public enum SoundType
+{
+    EndBid = 0,
+    SailArmies,
+    MoveArmies,
+    BuildCity,
+    PlaceNewArmies,
+    DestroyArmies
+}

@@ -1,0 +1,7 @@
+public enum Pivot
+{
+    Up = 0,
+    Right,
+    Bottom,
+    Left
+}

@@ -1,0 +1,8 @@
+public enum ActionType
+{
+    PlaceNewArmies = 0,
+    BuildCity,
+    MoveArmiesOverWater,
+    DecideIfClaimBuilders,
+    AddSettlersToActions
+}

@@ -1,0 +1,6 @@
+public enum GamePhase : int
+{
+    NoPhase = 0,
+    Bid,
+    Action
+}

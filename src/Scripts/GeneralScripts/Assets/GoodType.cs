@@ -1,0 +1,7 @@
+public enum GoodType
+{
+    Universal = 0,
+    Ruby,
+    Carrot,
+    Iron
+}

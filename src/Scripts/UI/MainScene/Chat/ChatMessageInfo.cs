@@ -1,0 +1,9 @@
+/// <summary>
+/// A chat message. Time is in milliseconds since the Unix epoch.
+/// </summary>
+public class ChatMessageInfo
+{
+    public long Time { get; set; }
+
+    public bool IsSenderLocal { get; set; }
+}

@@ -1,0 +1,8 @@
+public enum TooltipState
+{
+    None = 0,
+    Waiting,
+    FadeingIn,
+    FullVisible,
+    Dismissing
+}

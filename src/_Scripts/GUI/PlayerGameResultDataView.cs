@@ -1,0 +1,6 @@
+/// <summary>
+/// A player's row in the results of one game.
+/// </summary>
+public class PlayerGameResultDataView : PlayerResultDataView
+{
+}
