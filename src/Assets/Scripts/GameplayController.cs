@@ -5,7 +5,22 @@ using UnityEngine;
 /// </summary>
 public class GameplayController : MonoBehaviour
 {
-    public bool IsAnyPopUpActive { get; private set; }
+    [SerializeField]
+    private MainCanvasManager mainCanvasManager;
 
-    public MainCanvasManager MainCanvasManager { get; private set; }
+    public bool IsAnyPopUpActive
+    {
+        get
+        {
+            return System.Array.Exists(mainCanvasManager.GetComponentsInChildren<PopUpWindow>(), popUp => popUp.IsVisbile);
+        }
+    }
+
+    public MainCanvasManager MainCanvasManager
+    {
+        get
+        {
+            return mainCanvasManager;
+        }
+    }
 }

@@ -11,6 +11,13 @@ public class ActionsSetView : MonoBehaviour
 
     public void Setup(List<ActionInfo> actionsSet, bool unaffordable)
     {
-        throw new System.NotImplementedException("issue 5");
+        for (int i = 0; i < actionsViews.Count; i++)
+        {
+            actionsViews[i].gameObject.SetActive(i < actionsSet.Count);
+            if (i < actionsSet.Count)
+            {
+                actionsViews[i].Setup(actionsSet[i], unaffordable);
+            }
+        }
     }
 }

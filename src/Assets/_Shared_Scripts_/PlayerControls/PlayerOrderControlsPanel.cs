@@ -13,8 +13,18 @@ public class PlayerOrderControlsPanel : MonoBehaviour
 
     protected bool interactable;
 
+    /// <summary>
+    /// Shows the panel for the player who chooses (interactable when the local player may choose); null hides it.
+    /// </summary>
+    public void Setup(PlayerInfo player, bool interactable)
+    {
+        currentPlayer = player;
+        this.interactable = interactable;
+        refreshLabelsAndButtons();
+    }
+
     protected virtual void refreshLabelsAndButtons()
     {
-        throw new System.NotImplementedException("issue 5");
+        gameObject.SetActive(currentPlayer != null);
     }
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// A player's element on the board (city, troops): its colour and amount.
@@ -11,18 +12,23 @@ public class PlayerElementOnBoardView : MonoBehaviour
     [SerializeField]
     protected SpriteRenderer amountTextBackgroundSprite;
 
+    [SerializeField]
+    protected Text amountLabel;
+
+    protected int amount;
+
     protected virtual void Start()
     {
-        throw new System.NotImplementedException("issue 5");
     }
 
     public virtual void SetOwnerPlayerColor(PlayerColor playerColor)
     {
-        throw new System.NotImplementedException("issue 5");
+        amountTextBackgroundSprite.color = GlobalConsts.GetColorFromPlayerColor(playerColor);
     }
 
     public void SetAmount(int amount)
     {
-        throw new System.NotImplementedException("issue 5");
+        this.amount = amount;
+        amountLabel.text = amount.ToString();
     }
 }

@@ -9,17 +9,38 @@ public class ShipView : MonoBehaviour
 
     public event OnShipAnimationEndedHandler OnShipAnimationEnded;
 
+    private const string shipPrefabPath = "Troops/Ship";
+
+    [SerializeField]
+    private SpriteRenderer shipSprite;
+
     public Vector3 StartPosition { get; private set; }
 
     public int PlayerId { get; private set; } = -1;
 
     public static ShipView AnimateShipBetweenPositions(PlayerColor playerColor, int playerId, Vector3 startPosition, Vector3 endPosition, OnShipAnimationEndedHandler onAnimationEnded)
     {
-        throw new System.NotImplementedException("issue 5");
+        ShipView ship = Instantiate(Resources.Load<GameObject>(shipPrefabPath), startPosition, Quaternion.identity).GetComponent<ShipView>();
+        ship.PlayerId = playerId;
+        ship.shipSprite.sprite = QuanovoAtlasesCollector.Instance.UIAtlas.GetSpriteByName("ship_" + playerColor);
+        ship.OnShipAnimationEnded += onAnimationEnded;
+        ship.MakeAnimationBetweenPosition(startPosition, endPosition, 1.2f);
+        return ship;
     }
 
     public void MakeAnimationBetweenPosition(Vector3 startPosition, Vector3 endPosition, float time)
     {
-        throw new System.NotImplementedException("issue 5");
+        StartPosition = startPosition;
+        transform.position = startPosition;
+        iTween.MoveTo(gameObject, iTween.Hash("position", endPosition, "time", time, "oncomplete", "onShipArrived"));
+    }
+
+    private void onShipArrived()
+    {
+        if (OnShipAnimationEnded != null)
+        {
+            OnShipAnimationEnded(this);
+        }
+        Destroy(gameObject);
     }
 }

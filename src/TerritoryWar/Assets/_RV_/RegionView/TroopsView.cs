@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -7,33 +8,80 @@ public class TroopsView : PlayerElementOnBoardView
 {
     public delegate void OnTroopsAnimationEndedHandler(TroopsView sender);
 
-    public int Amount { get; private set; }
+    private const float fadeTime = 0.3f;
+
+    [SerializeField]
+    private SpriteRenderer unitLockedIcon;
+
+    [SerializeField]
+    private ParticleSystem destroyParticleSystem;
+
+    public int Amount
+    {
+        get
+        {
+            return amount;
+        }
+    }
 
     public bool UnitLockedIconIsVisible
     {
         set
         {
-            throw new System.NotImplementedException("issue 5");
+            unitLockedIcon.enabled = value;
         }
+    }
+
+    public override void SetOwnerPlayerColor(PlayerColor playerColor)
+    {
+        base.SetOwnerPlayerColor(playerColor);
+        elementMainSprite.sprite = QuanovoAtlasesCollector.Instance.UIAtlas.GetSpriteByName("troops_" + playerColor);
     }
 
     public void FadeIn()
     {
-        throw new System.NotImplementedException("issue 5");
+        FadeIn(false, null, 0f);
     }
 
     public void FadeIn(bool animated, OnTroopsAnimationEndedHandler onAnimationEnded, float delay)
     {
-        throw new System.NotImplementedException("issue 5");
+        StartCoroutine(fadeToAlpha(1f, animated ? fadeTime : 0f, onAnimationEnded, delay));
     }
 
     public void FadeOut(bool animated, OnTroopsAnimationEndedHandler onAnimationEnded, float delay)
     {
-        throw new System.NotImplementedException("issue 5");
+        StartCoroutine(fadeToAlpha(0f, animated ? fadeTime : 0f, onAnimationEnded, delay));
     }
 
     public void ShowDestroyTroopAnimation(OnTroopsAnimationEndedHandler onAnimationEnded)
     {
-        throw new System.NotImplementedException("issue 5");
+        destroyParticleSystem.Play();
+        StartCoroutine(fadeToAlpha(0f, 2f * fadeTime, onAnimationEnded, fadeTime));
+    }
+
+    private IEnumerator fadeToAlpha(float alpha, float time, OnTroopsAnimationEndedHandler onAnimationEnded, float delay)
+    {
+        if (delay > 0f)
+        {
+            yield return new WaitForSeconds(delay);
+        }
+
+        foreach (SpriteRenderer sprite in GetComponentsInChildren<SpriteRenderer>())
+        {
+            Color color = sprite.color;
+            color.a = alpha;
+            StartCoroutine(iTweenUI.ChangeSpriteColorToColor(sprite, color, time, this));
+        }
+        amountLabel.enabled = alpha > 0f;
+
+        if (time > 0f)
+        {
+            yield return new WaitForSeconds(time);
+        }
+
+        if (onAnimationEnded != null)
+        {
+            onAnimationEnded(this);
+        }
     }
 }
