@@ -6,20 +6,39 @@ using UnityEngine;
 /// </summary>
 public class Continent : MonoBehaviour
 {
-    public int NumberOfRegions { get; private set; }
+    private List<Region> regions = new List<Region>();
+
+    public int Id { get; internal set; }
+
+    public int NumberOfRegions
+    {
+        get
+        {
+            return regions.Count;
+        }
+    }
 
     public List<Region> GetRegions()
     {
-        throw new System.NotImplementedException("issue 4");
+        return regions;
     }
 
     public int GetRegionsNumberControlledByPlayer(int playerId)
     {
-        throw new System.NotImplementedException("issue 4");
+        return regions.FindAll(region => region.GetWinningPlayerInRegion() == playerId).Count;
     }
 
+    /// <summary>
+    /// The player controlling most of its regions; -1 when nobody controls any or on a tie.
+    /// </summary>
     public int GetWinningPlayerOnContinent()
     {
-        throw new System.NotImplementedException("issue 4");
+        int[] controlledRegions = new int[GlobalConsts.maxNoPlayers];
+        for (int i = 0; i < controlledRegions.Length; i++)
+        {
+            controlledRegions[i] = GetRegionsNumberControlledByPlayer(i);
+        }
+
+        return Region.GetLeader(controlledRegions);
     }
 }

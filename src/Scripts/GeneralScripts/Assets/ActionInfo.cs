@@ -13,11 +13,12 @@ public class ActionInfo
 
     public static int GetAmountOfCardActionTypesOnActionInfoList(List<ActionInfo> actions)
     {
-        throw new NotImplementedException("issue 4");
+        return actions.FindAll(action => IsActionTypeCardActionType(action.ActionType)).Count;
     }
 
+    // The decisions (builders, settlers) are no cards.
     public static bool IsActionTypeCardActionType(ActionType actionType)
     {
-        throw new NotImplementedException("issue 4");
+        return actionType <= ActionType.MoveArmiesOverWater;
     }
 }

@@ -1,8 +1,10 @@
+using System;
 using System.Collections.Generic;
 
 /// <summary>
 /// A player's result in one game or in the set of games.
 /// </summary>
+[Serializable]
 public class PlayerGameResult
 {
     public int TotalVPs { get; set; }

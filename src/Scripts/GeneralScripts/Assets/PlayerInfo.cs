@@ -1,8 +1,10 @@
+using System;
 using System.Collections.Generic;
 
 /// <summary>
 /// A player of the game and what he holds.
 /// </summary>
+[Serializable]
 public class PlayerInfo
 {
     public int ID { get; set; }

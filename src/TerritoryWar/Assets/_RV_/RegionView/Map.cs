@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -5,10 +6,14 @@ using UnityEngine;
 /// </summary>
 public class Map : MonoBehaviour
 {
-    public int MapPrefabNumber { get; private set; }
+    internal List<Continent> continents = new List<Continent>();
+
+    public int MapPrefabNumber { get; internal set; }
+
+    public bool IsSeaMap { get; internal set; }
 
     public Continent GetContinent(int id)
     {
-        throw new System.NotImplementedException("issue 4");
+        return continents.Find(continent => continent.Id == id);
     }
 }

@@ -34,11 +34,12 @@ public class NewGameData
 
     public bool MountainsExpansionRules { get; set; }
 
+    // A board of the one chosen map.
     public List<int> MapNumbers
     {
         get
         {
-            throw new System.NotImplementedException("issue 4");
+            return new List<int> { MapNumber };
         }
     }
 
