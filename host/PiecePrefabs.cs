@@ -96,10 +96,13 @@ namespace Host
             });
             GameObject levelFlags = new GameObject("Level Flags");
             levelFlags.transform.SetParent(go.transform, false);
-            Ui.Set(levelFlags.AddComponent<CityFlags>(), "flags", new System.Collections.Generic.List<SpriteRenderer>
+            var flags = new System.Collections.Generic.List<SpriteRenderer>();
+            for (int i = 0; i < 3; i++)
             {
-                Sprite(levelFlags, "Flag 1", "level_flag", -0.2f, 0.5f), Sprite(levelFlags, "Flag 2", "level_flag", 0f, 0.5f), Sprite(levelFlags, "Flag 3", "level_flag", 0.2f, 0.5f)
-            });
+                flags.Add(Sprite(levelFlags, "Flag " + (i + 1), "level_flag", 0.2f * (i - 1), 0.5f));
+                flags[i].enabled = false;
+            }
+            Ui.Set(levelFlags.AddComponent<CityFlags>(), "flags", flags);
             return go;
         }
 

@@ -180,6 +180,7 @@ public class RegionView : MonoBehaviour
         {
             coinTokenPositionMarker.SetActive(false);
         }
+        RefreshRegionView();
     }    
 
     #endregion Event
