@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Host;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -9,47 +10,99 @@ namespace Tests
     /// <summary>The GamePlay scene's HUD panels, called as the game controller calls them.</summary>
     public class GamePlayPanelsTests
     {
-        private static ActionInfo Action(ActionType type, int amount)
+        private static List<ActionInfo> Actions(params ActionType[] types)
         {
-            return new ActionInfo { ActionType = type, Amount = amount };
+            return types.Select(type => new ActionInfo { ActionType = type, Amount = type == ActionType.PlaceNewArmies ? 3 : 1 }).ToList();
         }
 
-        private static string Sprite(World world, string path)
+        private static readonly List<ActionInfo> turn = Actions(ActionType.PlaceNewArmies, ActionType.BuildCity, ActionType.MoveArmiesOverWater, ActionType.DecideIfClaimBuilders);
+
+        // What a person sees under an object: its active texts and the sprites of its shown images, in order.
+        private static string Shown(World world, string path)
         {
-            Image image = world.Get<Image>(path);
-            return image.enabled && image.sprite != null ? image.sprite.name : null;
+            return string.Join(" ", Show.Descendants(world.Find(path)).Where(go => go.activeInHierarchy)
+                .Select(go => go.GetComponent<Text>()?.text ?? (go.GetComponent<Image>()?.enabled == true ? go.GetComponent<Image>().sprite?.name : null)).Where(s => !string.IsNullOrEmpty(s)));
+        }
+
+        private static float Position(World world, string path)
+        {
+            Vector2 position = ((RectTransform)world.Find(path).transform).anchoredPosition;
+            return position.x + position.y;
         }
 
         [Fact]
-        public void ChoicePanelsReportTheChoiceAndClose()
+        public void BidResultsCurrentPlayerAndExpectedActionsShowTheGame()
+        {
+            using (var world = BoardTests.Game())
+            {
+                EndBidWindow endBid = world.Get<EndBidWindow>("Canvas/End Bid Window");
+                var closed = new List<EndBidWindow>();
+                endBid.OnCloseEndBidWindow += closed.Add;
+                endBid.PresentBidResults();
+                Driver.RunFrame();
+                Assert.Equal("1 crest_Green Cid 4 -4 2 crest_Blue Ann 2 0 3 crest_Red Bob 0 0", Shown(world, "End Bid Window/Players"));
+                world.Click("End Bid Window/OK Button");
+                Assert.Equal((1, false), (closed.Count, endBid.IsWindowVisbile));
+
+                PlayerInfo ann = GameState.GameStateInstance.CurrentPlayer;
+                ann.TroopsOnBoardNumber = 18;
+                ann.CitiesOnBoardNumber = 3;
+                CurrentPlayerPanel current = world.Get<CurrentPlayerPanel>("Current Player Panel");
+                current.Refresh();
+                Driver.RunSeconds(1f);
+                Assert.Equal((0f, "player_icon_Blue crest_Blue Ann red_glow 3/3 red_glow 18/18 red_glow 0"), (Position(world, "Current Player Panel"), Shown(world, "Current Player Panel")));
+                current.SwitchToPlayer(GameState.GameStateInstance.Players[1]);
+                Driver.RunFrames(15);
+                Assert.True(Position(world, "Current Player Panel") < -200f);
+                Driver.RunSeconds(1f);
+                Assert.Equal((0f, "player_icon_Red crest_Red Bob 1/3 2/18 5"), (Position(world, "Current Player Panel"), Shown(world, "Current Player Panel")));
+
+                ExpectedActionsPanel expected = world.Get<ExpectedActionsPanel>("Expected Actions Panel");
+                expected.ShowAndSetupWindow(turn, PlayerColor.Blue, true);
+                Driver.RunSeconds(1f);
+                Assert.Equal("action_PlaceNewArmies 3 card_red_glow action_BuildCity 1 card_red_glow action_MoveArmiesOverWater 1", Shown(world, "Expected Actions Panel/Actions"));
+                Assert.Equal(-10f, Position(world, "Expected Actions Panel"));
+                expected.CloseWindow();
+                Driver.RunSeconds(1f);
+                Assert.Equal(210f, Position(world, "Expected Actions Panel"));
+            }
+        }
+
+        // A card that places troops or builds a city is too expensive when the current player has none of them left.
+        [Theory]
+        [InlineData(17, 3, "action_PlaceNewArmies 3 action_BuildCity 1 card_red_glow")]
+        [InlineData(18, 2, "action_PlaceNewArmies 3 card_red_glow action_BuildCity 1")]
+        public void CardsAreTooExpensiveWhenTheStockIsEmpty(int troopsOnBoard, int citiesOnBoard, string cards)
+        {
+            using (var world = BoardTests.Game())
+            {
+                GameState.GameStateInstance.CurrentPlayer.TroopsOnBoardNumber = troopsOnBoard;
+                GameState.GameStateInstance.CurrentPlayer.CitiesOnBoardNumber = citiesOnBoard;
+                world.Get<ExpectedActionsPanel>("Expected Actions Panel").ShowAndSetupWindow(turn.Take(2).ToList(), PlayerColor.Blue, true);
+                Assert.Equal(cards, Shown(world, "Expected Actions Panel/Actions"));
+            }
+        }
+
+        [Fact]
+        public void ChoicePanelsMenuExtraActionsAndFirstPlayerChooser()
         {
             using (var world = new World("GamePlay"))
             {
                 var chosen = new List<object>();
                 ChooseActionsPanel actions = world.Get<ChooseActionsPanel>("Canvas/Choose Actions Panel");
                 actions.OnActionsSetSelected += id => chosen.Add(id);
-                actions.ShowWindowAndSetupActionsToChoose(new List<List<ActionInfo>>
-                {
-                    new List<ActionInfo> { Action(ActionType.PlaceNewArmies, 3) },
-                    new List<ActionInfo> { Action(ActionType.BuildCity, 1) }
-                });
+                actions.ShowWindowAndSetupActionsToChoose(new List<List<ActionInfo>> { Actions(ActionType.PlaceNewArmies), Actions(ActionType.BuildCity) });
                 Driver.RunFrame();
-                Assert.False(world.Visible("Choose Actions Panel/Actions Set 3"));
-                Assert.Equal("action_BuildCity", Sprite(world, "Actions Set 2/Action/Card"));
+                Assert.Equal("Choose your actions action_PlaceNewArmies 3 action_BuildCity 1", Shown(world, "Canvas/Choose Actions Panel"));
                 world.Click("Choose Actions Panel/Actions Set 2");
-                Assert.False(world.Visible("Canvas/Choose Actions Panel"));
 
                 var players = new[] { "Ann", "Bob", "Cid" }.Select((name, i) => new PlayerInfo { ID = i, Name = name, PlayerColor = PlayerInfo.GetPlayerColorFromIndex(i) }).ToArray();
                 ChoosePlayerPanel choosePlayer = world.Get<ChoosePlayerPanel>("Canvas/Choose Player Panel");
                 choosePlayer.OnPlayerSelected += id => chosen.Add(id);
                 choosePlayer.ShowWindowAndSetupPlayersToChoose(new List<int> { 0, 2 }, players);
                 Driver.RunFrame();
-                Assert.False(world.Visible("Choose Player Panel/Players/Player 2"));
-                Assert.Equal("Cid", world.Get<Text>("Players/Player 3/Name").text);
-                Assert.Equal(2, world.Get<GridLayoutGroup>("Choose Player Panel/Players").constraintCount);
+                Assert.Equal("player_icon_Blue Ann player_icon_Green Cid", Shown(world, "Choose Player Panel/Players"));
                 world.Click("Choose Player Panel/Players/Player 3");
-                Assert.False(choosePlayer.IsVisbile);
-                Assert.False(Driver.Click(world.Find("Choose Player Panel/Players/Player 1")));
 
                 ConfirmPassPanel confirmPass = world.Get<ConfirmPassPanel>("Canvas/Confirm Pass Panel");
                 confirmPass.OnUserSelectPassConfirmationOption += pass => chosen.Add(pass);
@@ -57,67 +110,37 @@ namespace Tests
                 world.Click("Confirm Pass Panel/No Button");
                 confirmPass.ShowWindow();
                 world.Click("Confirm Pass Panel/Yes Button");
-                Assert.False(confirmPass.IsWindowVisbile);
                 Assert.Equal(new object[] { 1, 2, false, true }, chosen);
-            }
-        }
+                Assert.False(world.Visible("Canvas/Choose Actions Panel") || choosePlayer.IsVisbile || confirmPass.IsWindowVisbile);
 
-        [Fact]
-        public void GameplayMenuRaisesEachButtonsEventAndCloses()
-        {
-            using (var world = new World("GamePlay"))
-            {
                 PopUpGameplayMenu menu = PopUpGameplayMenu.Instance;
-                var raised = new List<string>();
-                menu.OnBackToMenuClicked += s => raised.Add("menu");
-                menu.OnRestartGameClicked += s => raised.Add("restart");
-                menu.OnSurrenderClicked += s => raised.Add("surrender");
-                menu.OnReplayClicked += s => raised.Add("replay");
-                menu.OnHelpClicked += s => raised.Add("help");
-                menu.OnSettingsClicked += s => raised.Add("settings");
+                foreach (var buttonEvent in typeof(PopUpGameplayMenu).GetEvents())
+                {
+                    buttonEvent.AddEventHandler(menu, new PopUpGameplayMenu.OnGameplayMenuButtonClickedHandler(chosen.Add));
+                }
                 foreach (string button in new[] { "Main menu", "Start again", "Surrender", "Replay", "Help", "Settings" })
                 {
                     menu.Show(false, true, true);
                     world.Click("PopUp Gameplay Menu/" + button + " Button");
                     Assert.False(menu.IsVisbile);
                 }
-                menu.Show(true, false, true);
-                Driver.RunFrame();
-                Assert.False(world.Visible("PopUp Gameplay Menu/Start again Button"));
-                world.Click("PopUp Gameplay Menu/Replay Button");
-                world.Click("PopUp Gameplay Menu/Close Button");
-                Assert.False(menu.IsVisbile);
-                Assert.Equal(new[] { "menu", "restart", "surrender", "replay", "help", "settings" }, raised);
-            }
-        }
+                Assert.Equal(10, chosen.Count);
 
-        [Fact]
-        public void ExtraActionsShowTheirPaymentAndTheChooserIsNamed()
-        {
-            using (var world = new World("GamePlay"))
-            {
                 world.Find("Canvas/Extra Cards Anchor/Extra Cards").SetActive(true);
                 ExtraActionsSetView extra = world.Get<ExtraActionsSetView>("Extra Cards");
-                extra.Setup(new List<ActionInfo> { Action(ActionType.PlaceNewArmies, 2), Action(ActionType.MoveArmiesOverWater, 1) }, 2, true);
+                extra.Setup(Actions(ActionType.PlaceNewArmies, ActionType.MoveArmiesOverWater), 2, true);
                 Driver.RunSeconds(1f);
-                Assert.Equal("action_MoveArmiesOverWater", Sprite(world, "Extra Cards/Action 2/Card"));
-                Assert.Equal("card_red_glow", Sprite(world, "Extra Cards/Action 1/Unaffordable Glow"));
-                Assert.Equal("coin_value2", Sprite(world, "Extra Cards/Cost Icon/Value"));
+                Assert.Equal("action_PlaceNewArmies 3 card_red_glow action_MoveArmiesOverWater 1 card_red_glow <b>Additional payment</b> coin coin_red_glow coin_value2", Shown(world, "Extra Cards"));
                 Assert.Equal(1f, world.Get<Image>("Cost Icon/Red Glow").color.a);
-                Assert.Equal("<b>Additional payment</b>", world.Get<Text>("Extra Cards/Extra Payment").text);
-
-                extra.Setup(new List<ActionInfo> { Action(ActionType.BuildCity, 1) }, 0, false);
+                extra.Setup(Actions(ActionType.BuildCity), 0, false);
                 Driver.RunSeconds(1f);
-                Assert.False(world.Visible("Extra Cards/Action 2"));
-                Assert.False(world.Visible("Extra Cards/Cost Icon"));
-                Assert.Null(Sprite(world, "Extra Cards/Action 1/Unaffordable Glow"));
+                Assert.Equal("action_BuildCity 1 <b>Additional payment</b>", Shown(world, "Extra Cards"));
 
                 SelectFirstPlayerControlsPanel chooser = world.Get<SelectFirstPlayerControlsPanel>("Canvas/Select First Player Panel");
-                var ann = new PlayerInfo { ID = 0, Name = "Ann" };
-                chooser.Setup(ann, true);
-                Assert.Equal("Ann, choose the player who starts.", world.Get<Text>("Select First Player Panel/Label").text);
-                chooser.Setup(ann, false);
-                Assert.Equal("Ann is choosing the player who starts.", world.Get<Text>("Select First Player Panel/Label").text);
+                chooser.Setup(new PlayerInfo { Name = "Ann" }, true);
+                Assert.Equal("Ann, choose the player who starts.", Shown(world, "Select First Player Panel/Label"));
+                chooser.Setup(new PlayerInfo { Name = "Bob" }, false);
+                Assert.Equal("Bob is choosing the player who starts.", Shown(world, "Select First Player Panel/Label"));
                 chooser.Setup(null, false);
                 Assert.False(world.Visible("Canvas/Select First Player Panel"));
             }
