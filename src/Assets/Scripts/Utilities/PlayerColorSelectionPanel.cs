@@ -1,8 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
-/// The choice of a player colour among the available ones.
+/// The choice of a player colour among the available ones: one button a colour, in PlayerColor order.
 /// </summary>
 public class PlayerColorSelectionPanel : MonoBehaviour
 {
@@ -10,10 +11,32 @@ public class PlayerColorSelectionPanel : MonoBehaviour
 
     public event OnPlayerColorSelectedHandler OnPlayerColorSelected;
 
+    [SerializeField]
+    private Button[] colorButtons;
+
     public PlayerColor SelectedPlayerColor { get; private set; }
+
+    private void Awake()
+    {
+        for (int i = 0; i < colorButtons.Length; i++)
+        {
+            PlayerColor color = PlayerInfo.GetPlayerColorFromIndex(i);
+            colorButtons[i].onClick.AddListener(delegate
+            {
+                SelectedPlayerColor = color;
+                if (OnPlayerColorSelected != null)
+                {
+                    OnPlayerColorSelected(color);
+                }
+            });
+        }
+    }
 
     public void Setup(List<bool> availableColors)
     {
-        throw new System.NotImplementedException("issue 3");
+        for (int i = 0; i < colorButtons.Length; i++)
+        {
+            colorButtons[i].interactable = i < availableColors.Count && availableColors[i];
+        }
     }
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// A pop-up with a message, a title and confirm/cancel buttons.
@@ -7,6 +8,9 @@ public class PopUpWindowWithMessage : PopUpWindow
 {
     public static PopUpWindowWithMessage Instance { get; private set; }
 
+    [SerializeField]
+    private Text messageLabel;
+
     protected new void Start()
     {
         base.Start();
@@ -14,8 +18,18 @@ public class PopUpWindowWithMessage : PopUpWindow
         Instance = this;
     }
 
+    /// <summary>Without a handler it is a notice: only the confirm button shows.</summary>
     public void Show(string message, string title = null, OnCloseWindowWithConfirmOptionHandler closeWindowWithConfirmOptionHandler = null)
     {
-        throw new System.NotImplementedException("issue 3");
+        messageLabel.text = message;
+        TitleLabel.text = title ?? string.Empty;
+        cancelButton.gameObject.SetActive(closeWindowWithConfirmOptionHandler != null);
+
+        if (closeWindowWithConfirmOptionHandler != null)
+        {
+            OnCloseWindowWithConfirmOption += closeWindowWithConfirmOptionHandler;
+        }
+
+        showWindow();
     }
 }
