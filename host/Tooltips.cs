@@ -13,6 +13,9 @@ namespace Host
             ("Good Tokens Toggle", "Tooltip_GoodTokens", Pivot.Up),
             ("Three Games Set Toggle", "Tooltip_ThreeGamesSet", Pivot.Up),
             ("Mountains Expansion Toggle", "Tooltip_MountainsExpansion", Pivot.Up),
+            ("Mountains Lock Button", "Tooltip_MountainsLocked", Pivot.Up),
+            ("Player Icon Button", "Tooltip_CurrentPlayer", Pivot.Right),
+            ("Cost Icon", "Tooltip_ExtraCardsCost", Pivot.Left),
         };
 
         public static void Build(GameObject canvas)
