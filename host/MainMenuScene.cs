@@ -89,7 +89,8 @@ namespace Host
             Tooltips.Build(canvas);
         }
 
-        // A full-screen window (its CanvasGroup comes with it) with a title and a Back button; inactive unless it is the first.
+        // A full-screen window (its CanvasGroup comes with it) with a title and a Back button; only the main menu, without
+        // one, starts shown.
         private static T Window<T>(GameObject canvas, string name, string title, bool withBack = true) where T : MainMenuWindowTemplate
         {
             GameObject go = Ui.Node(canvas, name, Screen.width, Screen.height);
@@ -99,6 +100,7 @@ namespace Host
             {
                 Ui.Set(window, "backButton", Ui.Button(go, "Back Button", "Back", 160f, 50f, -540f, 320f));
             }
+            go.GetComponent<CanvasGroup>().alpha = withBack ? 0f : 1f;
             go.SetActive(!withBack);
             return window;
         }

@@ -16,12 +16,12 @@ namespace Host
             Ui.Set(input, "inputField", Ui.Input<QuanovoInputField>(window, "Input", string.Empty, 500f, 50f, 0f, 20f));
 
             window = PopUp<ColorSelectionPopUp>(canvas, "Color Selection PopUp", false, out ColorSelectionPopUp colors);
-            GameObject panel = Ui.Node(window, "Color Selection Panel", 560f, 100f, 0f, 20f);
-            Ui.Set(panel.AddComponent<PlayerColorSelectionPanel>(), "colorButtons", Enumerable.Range(0, GlobalConsts.maxNoPlayers)
-                .Select(i => Ui.Button(panel, PlayerInfo.GetPlayerColorFromIndex(i).ToString(), null, 80f, 80f, (i - 2) * 100f, 0f)).ToArray());
-            Ui.Set(colors, "playerColorSelectionPanel", panel.GetComponent<PlayerColorSelectionPanel>());
+            PlayerColorSelectionPanel panel = Ui.Node(window, "Color Selection Panel", 560f, 100f, 0f, 20f).AddComponent<PlayerColorSelectionPanel>();
+            Ui.Set(panel, "colorButtons", Enumerable.Range(0, GlobalConsts.maxNoPlayers)
+                .Select(i => Ui.Button(panel.gameObject, PlayerInfo.GetPlayerColorFromIndex(i).ToString(), null, 80f, 80f, (i - 2) * 100f, 0f)).ToArray());
+            Ui.Set(colors, "playerColorSelectionPanel", panel);
 
-            PopUp<LoadingPopUpWindow>(canvas, "Loading PopUp", null, out LoadingPopUpWindow loading);
+            PopUp<LoadingPopUpWindow>(canvas, "Loading PopUp", null, out LoadingPopUpWindow _);
         }
 
         // A hidden pop-up over the whole screen: a background that takes clicks, and a window with a title and the

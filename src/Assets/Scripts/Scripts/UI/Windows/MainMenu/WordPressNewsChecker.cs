@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using UnityEngine;
 
 /// <summary>
-/// Counts the blog's news not read yet: the posts of the blog's feed newer than the newest one read.
+/// Counts the blog's news not read yet: the posts of the blog's feed published since all were marked as read.
 /// The blog's address is the setting NEWS_BLOG_URL, by default the one the main menu opens.
 /// </summary>
 public class WordPressNewsChecker : MonoBehaviour
@@ -21,8 +21,6 @@ public class WordPressNewsChecker : MonoBehaviour
 
     private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(3) };
 
-    private long newestNewsTime;
-
     public int UnreadNewsAmount { get; private set; }
 
     public void CheckForNews()
@@ -32,10 +30,7 @@ public class WordPressNewsChecker : MonoBehaviour
 
     public void MarkAllNewsAsRead()
     {
-        if (newestNewsTime > lastReadNewsTime())
-        {
-            PlayerPrefs.SetString(lastReadNewsTimeKey, newestNewsTime.ToString(CultureInfo.InvariantCulture));
-        }
+        PlayerPrefs.SetString(lastReadNewsTimeKey, DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString(CultureInfo.InvariantCulture));
         setUnreadNewsAmount(0);
     }
 
@@ -48,25 +43,18 @@ public class WordPressNewsChecker : MonoBehaviour
         int unread = 0;
         if (feed.Status == TaskStatus.RanToCompletion)
         {
-            long lastRead = lastReadNewsTime();
+            long lastRead;
+            long.TryParse(PlayerPrefs.GetString(lastReadNewsTimeKey), NumberStyles.Integer, CultureInfo.InvariantCulture, out lastRead);
             foreach (Match match in Regex.Matches(feed.Result, "<pubDate>(.*?)</pubDate>"))
             {
                 DateTimeOffset date;
                 if (DateTimeOffset.TryParse(match.Groups[1].Value, CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
                 {
-                    newestNewsTime = Math.Max(newestNewsTime, date.ToUnixTimeSeconds());
                     unread += date.ToUnixTimeSeconds() > lastRead ? 1 : 0;
                 }
             }
         }
         setUnreadNewsAmount(unread);
-    }
-
-    private long lastReadNewsTime()
-    {
-        long time;
-        long.TryParse(PlayerPrefs.GetString(lastReadNewsTimeKey, "0"), NumberStyles.Integer, CultureInfo.InvariantCulture, out time);
-        return time;
     }
 
     private void setUnreadNewsAmount(int unreadNewsAmount)
