@@ -110,18 +110,28 @@ namespace Host
             }
         }
 
-        /// <summary>An object by its path of names from a scene root, else the one whose path ends so (active first).</summary>
+        /// <summary>
+        /// An object by its path of names from a scene root, else the one whose path ends so (active first);
+        /// NAME#N picks the N-th of the active objects named so (from 1), e.g. "Map List Element(Clone)#3".
+        /// </summary>
         public static GameObject Resolve(string path)
         {
             path = path.Trim().Trim('"').Trim('/');
-            GameObject exact = Driver.Find(path);
+            int index = 1;
+            int hash = path.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(path.Substring(hash + 1), out index))
+            {
+                path = path.Substring(0, hash);
+            }
+            GameObject exact = index == 1 ? Driver.Find(path) : null;
             if (exact != null)
             {
                 return exact;
             }
             var matches = Driver.Roots.SelectMany(Show.Descendants)
                 .Where(go => ("/" + Show.PathOf(go)).EndsWith("/" + path, StringComparison.Ordinal)).ToList();
-            return matches.FirstOrDefault(go => go.activeInHierarchy) ?? matches.FirstOrDefault();
+            var active = matches.Where(go => go.activeInHierarchy).ToList();
+            return index > 1 ? active.ElementAtOrDefault(index - 1) : active.FirstOrDefault() ?? matches.FirstOrDefault();
         }
     }
 }

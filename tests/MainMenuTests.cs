@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -17,12 +16,6 @@ namespace Tests
     /// <summary>The main menu's jobs, run through the host's MainMenu scene as a person would.</summary>
     public class MainMenuTests
     {
-        public MainMenuTests()
-        {
-            // Each World is a new run of the game; the store that an earlier run's Purchaser set up goes with that run.
-            typeof(Purchaser).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        }
-
         private static void Click(GameObject go)
         {
             Assert.True(Driver.Click(go), "cannot click " + go.name);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -21,6 +22,8 @@ namespace Tests
             Directory.CreateDirectory(DataDir);
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
             Driver.Reset();
+            // Each World is a new run of the game: the store an earlier run's Purchaser set up goes with that run.
+            typeof(Purchaser).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Driver.Output = Logs.Add;
             Application.platform = RuntimePlatform.LinuxPlayer;
             Scenes.RegisterAll();
