@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 namespace Host
 {
-    /// <summary>The board's prefab assets (continents, regions) and the scene loader.</summary>
+    /// <summary>The board's prefab assets (continents, regions), the scene loader and the results' rows.</summary>
     public static class BoardPrefabs
     {
         public static void Register()
@@ -12,6 +12,7 @@ namespace Host
             Driver.RegisterPrefab("Board/Region", Region);
             Driver.RegisterPrefab("Board/Continent", Continent);
             Driver.RegisterPrefab("Main Menu Prefabs/Scene Loader Canvas", SceneLoaderCanvas);
+            GameResultsBuilder.Register();
         }
 
         // A region as the editor's RegionView.OnValidate wires it: five piece markers, the token markers, glow and selection.

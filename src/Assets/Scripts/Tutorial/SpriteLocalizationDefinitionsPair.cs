@@ -7,12 +7,17 @@ using UnityEngine;
 public class SpriteLocalizationDefinitionsPair
 {
     public SpriteLocalizationDefinitionsPair(Sprite sprite, string localizationKey)
+        : this(sprite, new List<string> { localizationKey })
     {
-        throw new System.NotImplementedException("issue 4");
     }
 
     public SpriteLocalizationDefinitionsPair(Sprite sprite, List<string> localizationKeys)
     {
-        throw new System.NotImplementedException("issue 4");
+        Sprite = sprite;
+        LocalizationKeys = localizationKeys;
     }
+
+    public Sprite Sprite { get; private set; }
+
+    public List<string> LocalizationKeys { get; private set; }
 }
