@@ -30,9 +30,9 @@ namespace Host
             CanvasGroup group = go.AddComponent<CanvasGroup>();
             EndGamePanel panel = go.AddComponent<EndGamePanel>();
             Ui.Image(go, "Background", Screen.width, Screen.height, 0f, 0f, "shade");
-            GameObject window = Ui.Image(go, "Window", 1000f, 760f, 0f, 0f, "window").gameObject;
-            GameObject title = Ui.Text(window, "Title", "Results", 600f, 50f, 0f, 330f).gameObject;
-            GameObject tabs = Ui.Node(window, "Tabs", 800f, 50f, 0f, 330f);
+            GameObject window = Ui.Image(go, "Window", 1000f, 680f, 0f, 0f, "window").gameObject;
+            GameObject title = Ui.Text(window, "Title", "Results", 600f, 50f, 0f, 300f).gameObject;
+            GameObject tabs = Ui.Node(window, "Tabs", 800f, 50f, 0f, 300f);
             tabs.AddComponent<LayoutElement>();
             tabs.AddComponent<HorizontalLayoutGroup>().spacing = 8f;
             var tabButtons = new List<Button>();
@@ -42,20 +42,20 @@ namespace Host
                 Ui.OnClick(tab, panel.OnTabClicked, tabButtons.Count);
                 tabButtons.Add(tab);
             }
-            GameObject header = Ui.Node(window, "Header", 900f, 40f, 0f, 270f);
+            GameObject header = Ui.Node(window, "Header", 900f, 40f, 0f, 245f);
             string[] columns = { "Place", "Player", "VPs", "Money", "Troops", "Regions" };
             for (int i = 0; i < columns.Length; i++)
             {
                 Ui.Text(header, columns[i], columns[i], 140f, 40f, -375f + 150f * i);
             }
-            GameObject results = Ui.Node(window, "Results", 900f, 450f, 0f, 20f);
+            GameObject results = Ui.Node(window, "Results", 900f, 400f, 0f, 20f);
             GameObject noResult = Ui.Text(window, "No Result Yet", "No result yet", 600f, 50f, 0f, 20f).gameObject;
-            Button nextGame = Ui.Button(window, "Next Game Button", "Next game", 220f, 60f, 345f, -320f);
-            Button startAgain = Ui.Button(window, "Start Again Button", "Start again", 220f, 60f, 115f, -320f);
+            Button nextGame = Ui.Button(window, "Next Game Button", "Next game", 220f, 60f, 345f, -295f);
+            Button startAgain = Ui.Button(window, "Start Again Button", "Start again", 220f, 60f, 115f, -295f);
             Ui.OnClick(nextGame, panel.OnNextGameButtonClicked);
             Ui.OnClick(startAgain, panel.OnStartAgainButtonClicked);
-            Ui.OnClick(Ui.Button(window, "Show Map Button", "Show map", 220f, 60f, -115f, -320f), panel.OnShowMapButtonClicked);
-            Ui.OnClick(Ui.Button(window, "Menu Button", "Menu", 220f, 60f, -345f, -320f), panel.OnBackToMenuButtonClicked);
+            Ui.OnClick(Ui.Button(window, "Show Map Button", "Show map", 220f, 60f, -115f, -295f), panel.OnShowMapButtonClicked);
+            Ui.OnClick(Ui.Button(window, "Menu Button", "Menu", 220f, 60f, -345f, -295f), panel.OnBackToMenuButtonClicked);
             Ui.Set(panel, "popUpCanvasGroup", group);
             Ui.Set(panel, "backgroundClickDetector", go.transform.Find("Background").gameObject.AddComponent<UIOnClickEventDetector>());
             Ui.Set(panel, "endGamePanelCanvasGroup", group);

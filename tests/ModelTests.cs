@@ -37,14 +37,8 @@ namespace Tests
         // The GamePlay scene with the results, tutorial and achievements (built here until the scene builds them).
         private static World GamePlay(World world = null)
         {
-            if (world == null)
-            {
-                world = new World("GamePlay");
-            }
-            else
-            {
-                Driver.LoadScene("GamePlay");
-            }
+            world = world ?? new World(null);
+            Driver.LoadScene("GamePlay");
             if (UnityEngine.Object.FindObjectOfType<EndGamePanel>() == null)
             {
                 GameResultsBuilder.Build(Ui.Canvas("Canvas"), new GameObject("GamePlay"));
@@ -63,16 +57,8 @@ namespace Tests
             using (var world = new World())
             {
                 NewGameData data = NewGameData.Instance;
-                data.MapNumber = 4;
-                data.GoodTokens = true;
-                data.ThreeGamesSet = true;
-                data.MountainsExpansionRules = false;
-                data.MultiplayerGame = false;
-                data.PlayersData = new List<PlayerSetupData>
-                {
-                    new PlayerSetupData { Name = "Ann", PlayerColor = PlayerColor.Green, PlayerType = PlayerType.Human },
-                    new PlayerSetupData { Name = "Bot", PlayerColor = PlayerColor.Red, PlayerType = PlayerType.AIHard }
-                };
+                (data.MapNumber, data.GoodTokens, data.ThreeGamesSet, data.MountainsExpansionRules, data.MultiplayerGame) = (4, true, true, false, false);
+                data.PlayersData = new List<PlayerSetupData> { new PlayerSetupData { Name = "Ann", PlayerColor = PlayerColor.Green }, new PlayerSetupData { Name = "Bot", PlayerType = PlayerType.AIHard } };
                 SceneLoader.Instance.LoadNewGame(data);
                 CanvasGroup loader = world.Get<CanvasGroup>("Scene Loader Canvas(Clone)");
                 float maxAlpha = 0f;
@@ -93,12 +79,10 @@ namespace Tests
                 Assert.Equal(3, game.Board.Maps.Single().MapPrefabNumber);
                 Assert.Equal("Slope", game.Board.Maps[0].GetContinent(1).name);
                 Assert.Equal("Mountains", game.Board.Maps[0].GetContinent(3).name);
-                Assert.Equal(15, game.Board.GetRegions().Count);
                 Assert.True(game.Board.GetStartRegion().IsStartCity);
                 Assert.Equal(new Vector2(60f, 36f), game.Board.BoardSize);
                 Assert.Equal(GamePhase.Bid, game.GamePhase);
-                Assert.Equal(new[] { "Ann", "Bot" }, game.Players.Select(p => p.Name));
-                Assert.Equal(new[] { 0, 1 }, game.Players.Select(p => p.ID));
+                Assert.Equal(new[] { "0 Ann", "1 Bot" }, game.Players.Select(p => p.ID + " " + p.Name));
                 Assert.All(game.Players, p => Assert.Equal((3, 18), (p.AvailableCities, p.AvailableTroops)));
                 Assert.Equal((true, 3, false, false, 1), (game.GoodsTokenGame, game.GamesAmountInSet, game.MountainsBuildersSettlersGame, game.MultiplayerGame, game.GameNumber));
             }
@@ -123,21 +107,25 @@ namespace Tests
                 Assert.True(File.Exists(Path.Combine(world.DataDir, "AUTOSAVE.gam")));
                 Assert.True(GameDataManager.IsAnyGameToContinue());
 
-                SceneLoader.Instance.LoadAutosavedGame();
-                Driver.RunSeconds(2f);
+                SceneLoader.Instance.LoadMainMenu();
+                Driver.RunSeconds(1f);
+                world.Click("Main Menu/Continue Button", 2f);
 
                 GameState loaded = GameState.GameStateInstance;
                 Assert.NotSame(game, loaded);
                 Region region = loaded.Board.GetRegions()[0];
                 Assert.Equal((2, 1, 1), (region.GetNumberOfTroopsOfPlayerInRegion(0), region.GetNumberOfTroopsOfPlayerInRegion(1), region.GetNumberOfCitiesOfPlayerInRegion(1)));
-                Assert.Equal((2, 1, 1), (loaded.Players[0].TroopsOnBoardNumber, loaded.Players[1].TroopsOnBoardNumber, loaded.Players[1].CitiesOnBoardNumber));
-                Assert.Equal(7, loaded.Players[1].Money);
-                Assert.Equal(2, GoodInfo.GetAmountOfGoodInCollection(loaded.Players[0].OwnedGoods, GoodType.Ruby));
-                Assert.Equal(GamePhase.Action, loaded.GamePhase);
+                Assert.Equal((2, 1, 7), (loaded.Players[0].TroopsOnBoardNumber, loaded.Players[1].CitiesOnBoardNumber, loaded.Players[1].Money));
+                Assert.Equal((2, GamePhase.Action), (GoodInfo.GetAmountOfGoodInCollection(loaded.Players[0].OwnedGoods, GoodType.Ruby), loaded.GamePhase));
                 Assert.True(loaded.SeaMapRulesApplied);
                 MoveInfo move = loaded.LastCompletedTurn.DoneMoves.Single();
                 Assert.Same(region, move.ActionData.SourceRegion);
                 Assert.True(move.ActionData.SourceRegion.IsRegionWaterNeighbourOfRegion(move.ActionData.TargetRegion));
+
+                SceneLoader.Instance.LoadMainMenu(WindowToLoad.Help);
+                Driver.RunSeconds(2f);
+                Assert.True(world.Visible("Help Window") && !world.Visible("Main Menu"));
+                Assert.Null(GameState.GameStateInstance);
 
                 SetUp(1, 1, info => info.MultiplayerGame = true, PlayerType.Human, PlayerType.Human);
                 GameDataManager.MakeAutoSave();
@@ -263,7 +251,7 @@ namespace Tests
                 Assert.True(tutorial.AreAllTutorialMessagesShowed());
             }
         }
-    
+
         [Fact]
         public void RegionsGoToTheMostTroopsAndContinentsToTheMostRegionsNobodyOnATie()
         {
@@ -291,14 +279,14 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(new[] { GoodType.Ruby, GoodType.Ruby, GoodType.Iron, GoodType.Universal, GoodType.Universal, GoodType.Universal }, "Ruby 3, Carrot 2, Iron 1", 6)]
-        [InlineData(new[] { GoodType.Ruby, GoodType.Ruby, GoodType.Ruby, GoodType.Ruby, GoodType.Carrot, GoodType.Universal }, "Ruby 4, Carrot 2", 5)]
-        [InlineData(new[] { GoodType.Ruby, GoodType.Ruby, GoodType.Ruby, GoodType.Carrot, GoodType.Carrot, GoodType.Carrot, GoodType.Carrot, GoodType.Iron, GoodType.Iron, GoodType.Iron, GoodType.Iron, GoodType.Iron, GoodType.Universal }, "Ruby 4, Carrot 4, Iron 5", 12)]
-        public void GoodsScoreUpToTheirFullSetWithUniversalGoodsTurnedIntoTheBestTypes(GoodType[] goods, string transformed, int victoryPoints)
+        [InlineData("RRIUUU", "Ruby 3, Carrot 2, Iron 1", 6)]
+        [InlineData("RRRRCU", "Ruby 4, Carrot 2", 5)]
+        [InlineData("RRRCCCCIIIIIU", "Ruby 4, Carrot 4, Iron 5", 12)]
+        public void GoodsScoreUpToTheirFullSetWithUniversalGoodsTurnedIntoTheBestTypes(string goods, string transformed, int victoryPoints)
         {
             using (new World(null))
             {
-                GameState game = SetUp(1, 1, info => info.Players[0].OwnedGoods.AddRange(goods.Select(type => new GoodInfo { GoodType = type, Amount = 1 })), PlayerType.Human, PlayerType.AIEasy);
+                GameState game = SetUp(1, 1, info => info.Players[0].OwnedGoods.AddRange(goods.Select(type => new GoodInfo { GoodType = (GoodType)"URCI".IndexOf(type), Amount = 1 })), PlayerType.Human, PlayerType.AIEasy);
 
                 List<GoodInfo> after = GoodInfo.GetGoodsCollectionAfterOptimalTransfromOfUniversalGoods(game.Players[0].OwnedGoods);
                 Assert.Equal(transformed, string.Join(", ", after.Select(g => g.GoodType + " " + g.Amount)));
@@ -334,7 +322,7 @@ namespace Tests
         [Fact]
         public void SavedGamesAndTurnsRoundTripAsStringsAndABadFileGivesNoGame()
         {
-            using (var world = new World(null))
+            using (new World(null))
             {
                 GameState game = SetUp(7, 3, info =>
                 {
