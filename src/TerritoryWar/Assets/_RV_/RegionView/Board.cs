@@ -33,7 +33,7 @@ public class Board : MonoBehaviour
                 {
                     if (mapData.GetProperty("number").GetInt32() == mapNumber)
                     {
-                        Vector2 mapSize = readPosition(mapData.GetProperty("size"));
+                        Vector2 mapSize = readVector(mapData.GetProperty("size"));
                         board.createMap(mapData, mapNumber, new Vector3(size.x + mapSize.x / 2f, 0f, 0f));
                         size = new Vector2(size.x + mapSize.x, Mathf.Max(size.y, mapSize.y));
                     }
@@ -98,7 +98,7 @@ public class Board : MonoBehaviour
             {
                 Region region = Instantiate(Resources.Load<GameObject>(regionPrefabPath), continent.transform).GetComponent<Region>();
                 region.name = "Region " + regions.Count;
-                region.transform.localPosition = readPosition(regionData);
+                region.transform.localPosition = readVector(regionData);
                 region.RegionView = region.GetComponent<RegionView>();
                 region.Continent = continent;
                 region.IsStartCity = regionData.TryGetProperty("start", out _);
@@ -126,7 +126,7 @@ public class Board : MonoBehaviour
         }
     }
 
-    private static Vector2 readPosition(JsonElement data)
+    private static Vector2 readVector(JsonElement data)
     {
         if (data.ValueKind == JsonValueKind.Array)
         {
