@@ -8,22 +8,13 @@ public static class Glow
     /// </summary>
     public static IEnumerator FadeSpriteToColor(SpriteRenderer spriteRenderer, bool visible, Color color, MonoBehaviour owner, float time = 0.3f)
     {
-        if (spriteRenderer == null)
-        {
-            yield break;
-        }
-
         Color targetColor = color;
-        if (!visible)
+        if (!visible && spriteRenderer != null)
         {
             targetColor = spriteRenderer.color;
             targetColor.a = 0f;
         }
 
-        IEnumerator fade = iTweenUI.ChangeSpriteColorToColor(spriteRenderer, targetColor, time, owner, 0f);
-        while (fade.MoveNext())
-        {
-            yield return fade.Current;
-        }
+        return iTweenUI.ChangeSpriteColorToColor(spriteRenderer, targetColor, time, owner);
     }
 }

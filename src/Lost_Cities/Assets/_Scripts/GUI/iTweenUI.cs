@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
@@ -19,90 +20,40 @@ public static class iTweenUI
 
     public static IEnumerator FadeImageToAlpha(Image image, float alpha, float time, iTween.EaseType easeType = iTween.EaseType.linear)
     {
-        if (image == null)
+        return tween(image, time, easeType, 0f, () =>
         {
-            yield break;
-        }
-
-        float startAlpha = image.color.a;
-        IEnumerator tween = tweenValue(image, time, easeType, (float t) =>
-        {
-            Color color = image.color;
-            color.a = Mathf.Lerp(startAlpha, alpha, t);
-            image.color = color;
+            Color start = image.color;
+            Color target = start;
+            target.a = alpha;
+            return t => image.color = Color.Lerp(start, target, t);
         });
-
-        while (tween.MoveNext())
-        {
-            yield return tween.Current;
-        }
     }
 
     public static IEnumerator MoveRectTransformToAnchoredPosition(RectTransform rectTransform, Vector2 targetPosition, float time, MonoBehaviour owner, iTween.EaseType easeType = iTween.EaseType.linear)
     {
-        if (rectTransform == null)
+        return tween(rectTransform, time, easeType, 0f, () =>
         {
-            yield break;
-        }
-
-        Vector2 startPosition = rectTransform.anchoredPosition;
-        IEnumerator tween = tweenValue(rectTransform, time, easeType, (float t) =>
-        {
-            rectTransform.anchoredPosition = Vector2.Lerp(startPosition, targetPosition, t);
+            Vector2 start = rectTransform.anchoredPosition;
+            return t => rectTransform.anchoredPosition = Vector2.Lerp(start, targetPosition, t);
         });
-
-        while (tween.MoveNext())
-        {
-            yield return tween.Current;
-        }
     }
 
     public static IEnumerator ChangeSpriteColorToColor(SpriteRenderer spriteRenderer, Color targetColor, float time, MonoBehaviour owner, float delay = 0f)
     {
-        if (spriteRenderer == null)
+        return tween(spriteRenderer, time, iTween.EaseType.linear, delay, () =>
         {
-            yield break;
-        }
-
-        if (delay > 0f)
-        {
-            yield return new WaitForSeconds(delay);
-
-            if (spriteRenderer == null)
-            {
-                yield break;
-            }
-        }
-
-        Color startColor = spriteRenderer.color;
-        IEnumerator tween = tweenValue(spriteRenderer, time, iTween.EaseType.linear, (float t) =>
-        {
-            spriteRenderer.color = Color.Lerp(startColor, targetColor, t);
+            Color start = spriteRenderer.color;
+            return t => spriteRenderer.color = Color.Lerp(start, targetColor, t);
         });
-
-        while (tween.MoveNext())
-        {
-            yield return tween.Current;
-        }
     }
 
     public static IEnumerator FadeCanvasGroupToAlpha(CanvasGroup canvasGroup, float alpha, float time, MonoBehaviour owner, iTween.EaseType easeType = iTween.EaseType.linear)
     {
-        if (canvasGroup == null)
+        return tween(canvasGroup, time, easeType, 0f, () =>
         {
-            yield break;
-        }
-
-        float startAlpha = canvasGroup.alpha;
-        IEnumerator tween = tweenValue(canvasGroup, time, easeType, (float t) =>
-        {
-            canvasGroup.alpha = Mathf.Lerp(startAlpha, alpha, t);
+            float start = canvasGroup.alpha;
+            return t => canvasGroup.alpha = Mathf.Lerp(start, alpha, t);
         });
-
-        while (tween.MoveNext())
-        {
-            yield return tween.Current;
-        }
     }
 
     public static IEnumerator FadeInCanvasGroup(CanvasGroup canvasGroup, float time, MonoBehaviour owner, iTween.EaseType easeType = iTween.EaseType.linear)
@@ -115,51 +66,45 @@ public static class iTweenUI
         return FadeCanvasGroupToAlpha(canvasGroup, 0f, time, owner, easeType);
     }
 
-    #region Private methods
-
     /// <summary>
-    /// Applies the eased progress (0..1) once a frame until the time has passed, then 1; stops if the target is destroyed.
+    /// After the delay, takes the start value and applies the eased progress (0..1) once a frame until the time has
+    /// passed, ending at 1; stops if the target is destroyed.
     /// </summary>
-    private static IEnumerator tweenValue(Object target, float time, iTween.EaseType easeType, System.Action<float> apply)
+    private static IEnumerator tween(UnityEngine.Object target, float time, iTween.EaseType easeType, float delay, Func<Action<float>> begin)
     {
-        float elapsedTime = 0f;
-        while (elapsedTime < time)
+        if (target == null)
+        {
+            yield break;
+        }
+        if (delay > 0f)
+        {
+            yield return new WaitForSeconds(delay);
+        }
+
+        Action<float> apply = begin();
+        for (float elapsedTime = 0f; elapsedTime < time; elapsedTime += Time.deltaTime)
         {
             yield return null;
-
             if (target == null)
             {
                 yield break;
             }
-
-            elapsedTime += Time.deltaTime;
-            if (elapsedTime < time)
-            {
-                apply(evaluateEase(easeType, elapsedTime / time));
-            }
+            apply(evaluateEase(easeType, Mathf.Clamp01((elapsedTime + Time.deltaTime) / time)));
         }
-
         apply(1f);
     }
 
     private static float evaluateEase(iTween.EaseType easeType, float t)
     {
-        t = Mathf.Clamp01(t);
+        float back = -2f * t + 2f;
         switch (easeType)
         {
             case iTween.EaseType.easeInOutCubic:
-                return t < 0.5f ? 4f * t * t * t : 1f - cube(-2f * t + 2f) / 2f;
+                return t < 0.5f ? 4f * t * t * t : 1f - back * back * back / 2f;
             case iTween.EaseType.easeInOutQuint:
-                return t < 0.5f ? 16f * t * t * t * t * t : 1f - cube(-2f * t + 2f) * (-2f * t + 2f) * (-2f * t + 2f) / 2f;
+                return t < 0.5f ? 16f * t * t * t * t * t : 1f - back * back * back * back * back / 2f;
             default:
                 return t;
         }
     }
-
-    private static float cube(float value)
-    {
-        return value * value * value;
-    }
-
-    #endregion
 }
