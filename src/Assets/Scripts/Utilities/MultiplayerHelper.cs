@@ -1,4 +1,8 @@
 using System.Collections.Generic;
+using System.Linq;
+using ExitGames.Client.Photon;
+using ExitGames.Client.Photon.Chat;
+using ExitGames.Client.Photon.LoadBalancing;
 using UnityEngine;
 
 /// <summary>
@@ -7,6 +11,15 @@ using UnityEngine;
 public class MultiplayerHelper : MonoBehaviour
 {
     private static MultiplayerHelper singletonInstance = null;
+
+    private const string globalChatChannel = "global";
+    private const string remoteLogKey = "log";
+    private const string playerColorKey = "c";
+
+    private readonly LoadBalancingClient client = new LoadBalancingClient();
+    private readonly ChatClient chatClient = new ChatClient();
+    private readonly Dictionary<string, List<ChatMessageInfo>> chatHistories = new Dictionary<string, List<ChatMessageInfo>>();
+    private readonly Dictionary<string, long> roomChatLastSeenTimestamps = new Dictionary<string, long>();
 
     public static MultiplayerHelper Instance
     {
@@ -55,13 +68,54 @@ public class MultiplayerHelper : MonoBehaviour
 
     #region State
 
-    public bool IsConnected { get; private set; }
+    public bool IsConnected
+    {
+        get
+        {
+            return client.State >= ClientState.ConnectedToMaster;
+        }
+    }
 
-    public bool IsConnectedAndInRoom { get; private set; }
+    public bool IsConnectedAndInRoom
+    {
+        get
+        {
+            return client.State == ClientState.Joined;
+        }
+    }
 
-    public bool IsLocalClientAbleToJoinRoom { get; private set; }
+    public bool IsLocalClientAbleToJoinRoom
+    {
+        get
+        {
+            return client.State == ClientState.ConnectedToMaster || IsConnectedAndInRoom;
+        }
+    }
 
     public string DisplayName { get; private set; }
+
+    #endregion
+
+    #region Mono
+
+    void Awake()
+    {
+        client.OpResponseReceived += OnOperationResponse;
+        chatClient.Subscribed += OnChatChannelSubscribed;
+        chatClient.MessagesArrived += OnChatMessagesArrived;
+    }
+
+    void Update()
+    {
+        client.Service();
+        chatClient.Service();
+    }
+
+    void OnDestroy()
+    {
+        client.Disconnect();
+        chatClient.Disconnect();
+    }
 
     #endregion
 
@@ -69,47 +123,59 @@ public class MultiplayerHelper : MonoBehaviour
 
     public bool LoginToMultiplayer(string username, string password)
     {
-        throw new System.NotImplementedException("issue 6");
+        client.NickName = username;
+        return client.Connect(new AuthenticationValues { AuthType = CustomAuthenticationType.Custom, UserId = username, Secret = password });
     }
 
     public bool LoginViaFacebook()
     {
-        throw new System.NotImplementedException("issue 6");
+        FacebookHelper facebook = FacebookHelper.FacebookHelperInstance;
+        if (facebook.IsLoggedIn)
+        {
+            return loginWithFacebookToken(facebook.AccesToken);
+        }
+        facebook.OnUserLoggedToFacebook -= OnUserLoggedToFacebook;
+        facebook.OnUserLoggedToFacebook += OnUserLoggedToFacebook;
+        return facebook.LogIn();
     }
 
     public bool JoinToRoom(string roomId)
     {
-        throw new System.NotImplementedException("issue 6");
+        return client.OpJoinRoom(roomId);
     }
 
     public bool CreateRoom(string roomName, int mapNumber, bool goodTokens, bool threeGamesSet, bool mountainsExpansion, float turnTimeLimit, string password)
     {
-        throw new System.NotImplementedException("issue 6");
+        Hashtable properties = new Hashtable { { "n", roomName }, { "m", mapNumber }, { "vgt", goodTokens }, { "vtgs", threeGamesSet }, { "vme", mountainsExpansion }, { "p", password }, { "stt", turnTimeLimit } };
+        return client.OpCreateRoom(null, new RoomOptions { MaxPlayers = GlobalConsts.maxNoPlayers, CustomRoomProperties = properties });
     }
 
     public void TakePlayerColorForLocalPlayer(PlayerColor playerColor)
     {
-        throw new System.NotImplementedException("issue 6");
+        if (IsConnectedAndInRoom)
+        {
+            client.LocalPlayer.SetCustomProperties(new Hashtable { { playerColorKey, (int)playerColor } });
+        }
     }
 
     public void SetBackgroundService(bool enabled)
     {
-        throw new System.NotImplementedException("issue 6");
+        //The stand-in server keeps a connection without keep-alive messages: nothing to do while a scene loads.
     }
 
     public string GetRemoteLog()
     {
-        throw new System.NotImplementedException("issue 6");
+        return IsConnectedAndInRoom ? client.CurrentRoom.CustomProperties[remoteLogKey] as string : null;
     }
 
     public int GetLocalPlayerInGameId()
     {
-        throw new System.NotImplementedException("issue 6");
+        return IsConnectedAndInRoom ? client.CurrentRoom.Players.Keys.OrderBy(actorNumber => actorNumber).ToList().IndexOf(client.LocalPlayer.ActorNumber) : -1;
     }
 
     public void SetInformAboutNewsForLocalUserOnServer(bool informAboutNews)
     {
-        throw new System.NotImplementedException("issue 6");
+        client.OpWebRpc("SetInformAboutNews", informAboutNews);
     }
 
     #endregion
@@ -118,32 +184,123 @@ public class MultiplayerHelper : MonoBehaviour
 
     public bool SendRoomChatMessage(string message)
     {
-        throw new System.NotImplementedException("issue 6");
+        return IsConnectedAndInRoom && chatClient.PublishMessage(client.CurrentRoom.Name, message);
     }
 
     public bool SendMessageToGlobalChat(string message)
     {
-        throw new System.NotImplementedException("issue 6");
+        return chatClient.PublishMessage(globalChatChannel, message);
     }
 
     public bool GetRoomChatHistory(out List<ChatMessageInfo> messages)
     {
-        throw new System.NotImplementedException("issue 6");
+        messages = null;
+        return IsConnectedAndInRoom && chatHistories.TryGetValue(client.CurrentRoom.Name, out messages);
     }
 
     public bool GetGlobalChatHistory(out List<ChatMessageInfo> messages)
     {
-        throw new System.NotImplementedException("issue 6");
+        return chatHistories.TryGetValue(globalChatChannel, out messages);
     }
 
     public long GetRoomChatLastSeenMessageByLocalPlayerTimestamp()
     {
-        throw new System.NotImplementedException("issue 6");
+        long timestamp = 0;
+        if (IsConnectedAndInRoom)
+        {
+            roomChatLastSeenTimestamps.TryGetValue(client.CurrentRoom.Name, out timestamp);
+        }
+        return timestamp;
     }
 
     public void SetRoomChatLastSeenMessageByLocalPlayerTimestamp(long timestamp)
     {
-        throw new System.NotImplementedException("issue 6");
+        if (IsConnectedAndInRoom)
+        {
+            roomChatLastSeenTimestamps[client.CurrentRoom.Name] = timestamp;
+        }
+    }
+
+    #endregion
+
+    #region Server answers
+
+    private void OnUserLoggedToFacebook(object sender, bool success, string accesToken, string errorMessage)
+    {
+        FacebookHelper.FacebookHelperInstance.OnUserLoggedToFacebook -= OnUserLoggedToFacebook;
+        if (!success || !loginWithFacebookToken(accesToken))
+        {
+            OnUserLoginOperationResultRecived?.Invoke(this, false, errorMessage);
+        }
+    }
+
+    private bool loginWithFacebookToken(string accessToken)
+    {
+        client.NickName = FacebookHelper.FacebookHelperInstance.FirstName ?? "Facebook User";
+        return client.Connect(new AuthenticationValues { AuthType = CustomAuthenticationType.Facebook, Secret = accessToken });
+    }
+
+    private void OnOperationResponse(OperationResponse response)
+    {
+        bool success = response.ReturnCode == 0;
+        if (response.OperationCode == OperationCode.Authenticate)
+        {
+            if (success)
+            {
+                DisplayName = client.NickName;
+                PlayFabIntegration.PlayFabIntegrationInstance.Login(client.UserId);
+                chatClient.Connect(DisplayName);
+                chatClient.Subscribe(globalChatChannel);
+            }
+            OnUserLoginOperationResultRecived?.Invoke(this, success, response.DebugMessage);
+        }
+        else if (response.OperationCode != OperationCode.WebRpc)
+        {
+            if (success)
+            {
+                //OnJoined is raised when the room's chat history has arrived too
+                chatClient.Subscribe(client.CurrentRoom.Name);
+            }
+            else
+            {
+                OnCreateOrJoinToRoomFailed?.Invoke(this, response.DebugMessage);
+            }
+        }
+    }
+
+    private void OnChatChannelSubscribed(string channel, ChatMessage[] history)
+    {
+        chatHistories[channel] = history.Select(toChatMessageInfo).ToList();
+        if (channel == globalChatChannel)
+        {
+            OnGlobalChatHistoryArrived?.Invoke(this);
+        }
+        else if (IsConnectedAndInRoom && channel == client.CurrentRoom.Name)
+        {
+            OnJoined?.Invoke(this, channel, client.CurrentRoom.PlayerCount);
+        }
+    }
+
+    private void OnChatMessagesArrived(string channel, ChatMessage[] messages)
+    {
+        ChatMessageInfo[] messagesInfo = messages.Select(toChatMessageInfo).ToArray();
+        chatHistories[channel].AddRange(messagesInfo);
+        if (channel == globalChatChannel)
+        {
+            OnGlobalChatMessagesArrived?.Invoke(this, messagesInfo);
+        }
+        else if (IsConnectedAndInRoom && channel == client.CurrentRoom.Name)
+        {
+            foreach (ChatMessageInfo messageInfo in messagesInfo)
+            {
+                OnRoomChatMessageArrived?.Invoke(this, messageInfo);
+            }
+        }
+    }
+
+    private ChatMessageInfo toChatMessageInfo(ChatMessage message)
+    {
+        return new ChatMessageInfo { Sender = message.Sender, Text = message.Text, Time = message.Time, IsSenderLocal = message.Sender == chatClient.UserId };
     }
 
     #endregion

@@ -1,3 +1,7 @@
+using PlayFab;
+using PlayFab.ClientModels;
+using UnityEngine;
+
 /// <summary>
 /// The game's log-in to PlayFab, which gives the PlayFab id of the user.
 /// </summary>
@@ -23,4 +27,9 @@ public class PlayFabIntegration
     }
 
     public string PlayfabId { get; private set; } = string.Empty;
+
+    public void Login(string customId)
+    {
+        PlayFabClientAPI.LoginWithCustomID(new LoginWithCustomIDRequest { CustomId = customId, CreateAccount = true }, result => PlayfabId = result.PlayFabId, error => Debug.Log("PlayFab login failed: " + error.ErrorMessage));
+    }
 }

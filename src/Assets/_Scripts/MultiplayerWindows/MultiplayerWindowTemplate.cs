@@ -9,27 +9,37 @@ public class MultiplayerWindowTemplate : MainMenuWindowTemplate
     {
         get
         {
-            throw new System.NotImplementedException("issue 6");
+            return Localization.Get("OperationFailedTitle");
         }
     }
 
     protected void ShowLoadingPopUpWindow()
     {
-        throw new System.NotImplementedException("issue 6");
+        LoadingPopUpWindow.Instance.Show();
     }
 
     protected void CloseLoadingPopUpWindow()
     {
-        throw new System.NotImplementedException("issue 6");
+        if (LoadingPopUpWindow.Instance.IsVisbile)
+        {
+            LoadingPopUpWindow.Instance.Close();
+        }
     }
 
     protected void ShowOperationFailedPopUpWithServerErrorMessage(string message)
     {
-        throw new System.NotImplementedException("issue 6");
+        PopUpWindowWithMessage.Instance.Show(message, OperationFailedTitle);
     }
 
     protected void ShowLoadingOrInternetConnectionProblemPopUp(bool operationStarted)
     {
-        throw new System.NotImplementedException("issue 6");
+        if (operationStarted)
+        {
+            ShowLoadingPopUpWindow();
+        }
+        else
+        {
+            ShowOperationFailedPopUpWithServerErrorMessage(Localization.Get("CouldNotConnectPart2Key"));
+        }
     }
 }

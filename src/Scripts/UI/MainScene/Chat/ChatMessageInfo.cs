@@ -6,4 +6,8 @@ public class ChatMessageInfo
     public long Time { get; set; }
 
     public bool IsSenderLocal { get; set; }
+
+    public string Sender { get; set; }
+
+    public string Text { get; set; }
 }

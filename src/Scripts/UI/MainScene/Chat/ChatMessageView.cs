@@ -1,17 +1,29 @@
+using System;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// A message in the chat panel, with its "sent … ago" label.
 /// </summary>
 public class ChatMessageView : MonoBehaviour
 {
+    [SerializeField]
+    private Text messageLabel;
+
+    [SerializeField]
+    private Text timeLabel;
+
+    private long time;
+
     public void Setup(ChatMessageInfo messageInfo)
     {
-        throw new System.NotImplementedException("issue 6");
+        messageLabel.text = messageInfo.Sender + ": " + messageInfo.Text;
+        time = messageInfo.Time;
+        RefreshTimeLabel();
     }
 
     public void RefreshTimeLabel()
     {
-        throw new System.NotImplementedException("issue 6");
+        timeLabel.text = GlobalConsts.GetTimeString(TimeSpan.FromMilliseconds(GlobalConsts.GetTimeLeftFromTimeInMiliseconds(time))) + " ago";
     }
 }

@@ -1,12 +1,29 @@
+using System.Collections;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// A toast for a new message from someone else while the chat is not fully open.
 /// </summary>
 public class NewChatMessagePopUp : MonoBehaviour
 {
+    [SerializeField]
+    private CanvasGroup canvasGroup;
+
+    [SerializeField]
+    private Text messageLabel;
+
     public void ShowMessage(ChatMessageInfo messageInfo)
     {
-        throw new System.NotImplementedException("issue 6");
+        messageLabel.text = messageInfo.Sender + ": " + messageInfo.Text;
+        StopAllCoroutines();
+        StartCoroutine(showForAWhile());
+    }
+
+    private IEnumerator showForAWhile()
+    {
+        canvasGroup.alpha = 1f;
+        yield return new WaitForSeconds(3f);
+        canvasGroup.alpha = 0f;
     }
 }
