@@ -35,6 +35,11 @@ namespace Host
             unread.alpha = 0f;
             Ui.Text(unread.gameObject, "Count", "0", 30f, 30f);
             NewChatMessagePopUp popUp = Ui.Node(canvas, "New Chat Message PopUp", 400f, 60f, 0f, Screen.height / 2f - 100f).AddComponent<NewChatMessagePopUp>();
+            CanvasGroup popUpGroup = popUp.gameObject.AddComponent<CanvasGroup>();
+            popUpGroup.alpha = 0f;
+            popUpGroup.blocksRaycasts = false;
+            Ui.Set(popUp, "canvasGroup", popUpGroup);
+            Ui.Set(popUp, "messageLabel", Ui.Text(popUp.gameObject, "Message", string.Empty, 400f, 60f));
 
             Ui.Set(panel, "pinedEdge", Enum.ToObject(typeof(EdgePinedPanel).GetNestedType("PinedEdge", System.Reflection.BindingFlags.NonPublic), 0));
             Ui.Set(panel, "globalChatIcon", globalIcon);
@@ -59,9 +64,9 @@ namespace Host
         private static GameObject BuildMessage()
         {
             GameObject go = Ui.Node(null, "Chat Message", 580f, 50f);
-            go.AddComponent<ChatMessageView>();
-            Ui.Text(go, "Text", string.Empty, 460f, 50f, -60f, 0f);
-            Ui.Text(go, "Time", string.Empty, 120f, 50f, 230f, 0f);
+            ChatMessageView view = go.AddComponent<ChatMessageView>();
+            Ui.Set(view, "messageLabel", Ui.Text(go, "Text", string.Empty, 460f, 50f, -60f, 0f));
+            Ui.Set(view, "timeLabel", Ui.Text(go, "Time", string.Empty, 120f, 50f, 230f, 0f));
             return go;
         }
     }

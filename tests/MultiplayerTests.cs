@@ -1,0 +1,329 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ExitGames.Client.Photon.Chat;
+using ExitGames.Client.Photon.LoadBalancing;
+using PlayFab;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    public class MultiplayerTests
+    {
+        private const string Login = "Canvas/Multiplayer Login Window/";
+        private const string NewRoom = "Canvas/Multiplayer New Room Window/";
+        private const string Message = "PopUps Canvas/Message PopUp/Window/Message";
+
+        private static MultiplayerHelper Helper { get { return MultiplayerHelper.Instance; } }
+
+        private static void LogIn(string user)
+        {
+            Assert.True(Helper.LoginToMultiplayer(user, "pw"));
+            Driver.RunSeconds(0.5f);
+        }
+
+        // Creates a room through the helper and gives its name (what OnJoined hands on).
+        private static string CreateRoom(float turnTime = 0f, string password = "")
+        {
+            string room = null;
+            Helper.OnJoined += (sender, name, count) => room = name;
+            Assert.True(Helper.CreateRoom("Den", 2, true, false, false, turnTime, password));
+            Driver.RunSeconds(0.5f);
+            return room;
+        }
+
+        // The test's own client, acting as another player in the room.
+        private static LoadBalancingClient OtherPlayer(string user, string room)
+        {
+            var other = new LoadBalancingClient { NickName = user };
+            other.Connect(new AuthenticationValues { UserId = user, Secret = "pw" });
+            other.Service();
+            other.OpJoinRoom(room);
+            other.Service();
+            return other;
+        }
+
+        private const string Chat = "Canvas/Chat/Chat Panel/";
+
+        private static string[] Messages(string channel)
+        {
+            return Driver.Find(Chat + "Messages/Content/" + channel + " Messages").GetComponentsInChildren<ChatMessageView>(true).Select(v => v.transform.Find("Text").GetComponent<Text>().text).ToArray();
+        }
+
+        private static ChatClient OtherChat(string user, params string[] channels)
+        {
+            var chat = new ChatClient();
+            chat.Connect(user);
+            foreach (string channel in channels)
+            {
+                chat.Subscribe(channel);
+            }
+            chat.Service();
+            return chat;
+        }
+
+        private static void ShowChat(bool visible = true)
+        {
+            Camera.main.GetComponent<MainMenuNavigator>().SetChatVisible(visible);
+            Driver.RunSeconds(1f);
+        }
+
+        [Fact]
+        public void OnlineGameLogsInWithNameAndPasswordThenGoesToTheRooms()
+        {
+            using var world = new World();
+            world.Click("Online Game Button");
+            world.Type(Login + "Username Input", "alice");
+            world.Key(KeyCode.Tab);
+            Assert.True(world.Get<InputField>(Login + "Password Input").isFocused);
+            world.Click(Login + "News Toggle");
+            world.Type(Login + "Password Input", "secret");
+            world.Key(KeyCode.Return);
+            Assert.True(world.Visible("Canvas/Multiplayer Rooms Window"));
+            Assert.False(world.Visible("Canvas/Multiplayer Login Window"));
+            Assert.Equal("alice", Helper.DisplayName);
+            Assert.Equal(true, PhotonServer.UserData["alice"]["SetInformAboutNews"]);
+        }
+
+        [Theory]
+        [InlineData("", "secret")]
+        [InlineData("bob", "")]
+        public void AnEmptyNameOrPasswordShowsTheServersError(string user, string password)
+        {
+            using var world = new World();
+            world.Click("Online Game Button");
+            world.Type(Login + "Username Input", user);
+            world.Type(Login + "Password Input", password);
+            world.Click(Login + "Login Button");
+            Assert.Contains("must not be empty", world.Get<Text>(Message).text);
+            Assert.False(Helper.IsConnected);
+            Assert.True(world.Visible("Canvas/Multiplayer Login Window"));
+        }
+
+        [Fact]
+        public void WithAutoLogInTheSavedNameAndPasswordLogInWhenTheWindowOpens()
+        {
+            using var world = new World();
+            GlobalPrefs.AutoLogin = true;
+            GlobalPrefs.UsernameForAutologin = "erin";
+            GlobalPrefs.PasswordForAutologin = "pw";
+            world.Click("Online Game Button");
+            Assert.True(Helper.IsConnected);
+            Assert.True(world.Visible("Canvas/Multiplayer Rooms Window"));
+        }
+
+        [Fact]
+        public void SessionIsRenewedAfterADisconnectionAndRejoinsTheLastRoom()
+        {
+            using var world = new World();
+            Assert.True(SessionManager.Instance.StartSession("frank", "pw", false));
+            Driver.RunSeconds(0.5f);
+            string room = CreateRoom();
+            Assert.False(SessionManager.Instance.IsSessionToRenew);
+
+            PhotonServer.Disconnect("frank");
+            Assert.False(Helper.IsConnected);
+            bool? renewed = null;
+            SessionManager.Instance.OnRenewSessionnResult += (sender, success, error) => renewed = success;
+            Assert.True(SessionManager.Instance.RenewSession(true));
+            Driver.RunSeconds(0.5f);
+            Assert.True(renewed);
+            Assert.True(Helper.IsConnectedAndInRoom);
+            Assert.Contains(OtherPlayer("gina", room).CurrentRoom.Players.Values, p => p.UserId == "frank");
+        }
+
+        [Fact]
+        public void NewRoomWindowShowsTheSettingsAndCreatesTheRoom()
+        {
+            using var world = new World();
+            LogIn("hank");
+            NewGameData.Instance.MapNumber = 1;
+            NewGameData.Instance.GoodTokens = true;
+            NewGameData.Instance.ThreeGamesSet = false;
+            Camera.main.GetComponent<MainMenuNavigator>().SwitchFromMainMenuToWindow(world.Get<MultiplayerNewRoomSettingsWindow>("Canvas/Multiplayer New Room Window"));
+            Driver.RunSeconds(1f);
+            Assert.Equal(GlobalConsts.GetMapData(1).MapName, world.Get<Text>(NewRoom + "Title").text);
+            Assert.NotNull(world.Get<Image>(NewRoom + "Map Icon").sprite);
+            Assert.True(world.Visible(NewRoom + "Good Tokens Icon"));
+            Assert.False(world.Visible(NewRoom + "Three Games Set Icon"));
+            Assert.Equal("hank's Room", world.Get<InputField>(NewRoom + "Room Name Input").text);
+            Assert.Equal(2, world.Get<Dropdown>(NewRoom + "Time Limit Dropdown").options.Count);
+            Assert.False(world.Get<InputField>(NewRoom + "Password Input").IsInteractable());
+            world.Click(NewRoom + "Password Toggle");
+            Assert.True(world.Get<InputField>(NewRoom + "Password Input").IsInteractable());
+
+            Image icon = world.Get<Image>(NewRoom + "Player Color Button/Player Icon");
+            var seen = new HashSet<string>();
+            for (int i = 0; i < 5; i++)
+            {
+                seen.Add(icon.sprite.name);
+                world.Click(NewRoom + "Player Color Button");
+            }
+            Assert.Equal(5, seen.Count);
+            world.Click(NewRoom + "Player Color Button");
+            string color = icon.sprite.name;
+
+            world.Type(NewRoom + "Room Name Input", "");
+            world.Click(NewRoom + "Create Button");
+            Assert.Equal(Localization.Get("EmptyRoomNameFieldKey"), world.Get<Text>(Message).text);
+            world.Click("PopUps Canvas/Message PopUp/Window/Confirm Button");
+
+            string room = null;
+            Helper.OnJoined += (sender, name, count) => room = name;
+            world.Type(NewRoom + "Room Name Input", "Hank's den");
+            world.Click(NewRoom + "Create Button");
+            Assert.True(world.Visible("Canvas/Multiplayer Room Window"));
+            Player player = OtherPlayer("ivan", room).CurrentRoom.Players.Values.First(p => p.UserId == "hank");
+            Assert.Equal(color, GlobalConsts.GetPlayerIconSpriteFromPlayerColor((PlayerColor)(int)player.CustomProperties["c"]).name);
+            Assert.Equal("Hank's den", (string)OtherPlayer("jack", room).CurrentRoom.CustomProperties["n"]);
+        }
+
+        [Fact]
+        public void AFailedJoinShowsTheServersMessage()
+        {
+            using var world = new World();
+            LogIn("kate");
+            Camera.main.GetComponent<MainMenuNavigator>().SwitchFromMainMenuToWindow(world.Get<MultiplayerNewRoomSettingsWindow>("Canvas/Multiplayer New Room Window"));
+            Driver.RunSeconds(1f);
+            Assert.True(Helper.JoinToRoom("no such room"));
+            Driver.RunSeconds(0.5f);
+            Assert.Equal("Game does not exist.", world.Get<Text>(Message).text);
+            Assert.False(Helper.IsConnectedAndInRoom);
+        }
+
+        [Theory]
+        [InlineData(180f, 180)]
+        [InlineData(0f, 0)]
+        public void RoomGameInfoReadsTheRoomsPropertiesAndAWebResponse(float turnTime, int webTurnTime)
+        {
+            using var world = new World();
+            LogIn("liam");
+            string room = CreateRoom(turnTime, "pass");
+            var info = new RoomGameInfo();
+            info.SetupFromPhotonRoomInfo(OtherPlayer("mia", room).CurrentRoom, true);
+            Assert.Equal(("Den", 2, true, false, false, "pass", turnTime > 0, 2, 5),
+                (info.DisplayRoomName, info.MapNumber, info.GoodTokens, info.ThreeGamesSet, info.MountainsExpansion, info.Password, info.SynchronousGame, info.PlayersCount, info.MaxPlayers));
+
+            Dictionary<string, object> web = OtherPlayer("noah", room).CurrentRoom.CustomProperties.ToDictionary(p => (string)p.Key, p => p.Value);
+            web["stt"] = webTurnTime;
+            web["ActorNr"] = 1;
+            var fromWeb = new RoomGameInfo();
+            fromWeb.SetupFromKeyValuePairWebResponse(new KeyValuePair<string, object>(room, web));
+            Assert.Equal((room, 1, "Den", 2, "pass", turnTime > 0), (fromWeb.RoomName, fromWeb.MyPlayerId, fromWeb.DisplayRoomName, fromWeb.MapNumber, fromWeb.Password, fromWeb.SynchronousGame));
+        }
+    
+        [Fact]
+        public void ChatPanelLoadsSendsShowsAndCountsRoomAndGlobalMessages()
+        {
+            using var world = new World();
+            LogIn("olga");
+            string room = CreateRoom();
+            ChatClient pete = OtherChat("pete", room, "global");
+            pete.PublishMessage(room, "hello before");
+            pete.PublishMessage("global", "hi all");
+            Driver.RunSeconds(0.5f);
+            ShowChat();
+            Assert.Equal(new[] { "pete: hello before" }, Messages("Room"));
+            Assert.Equal("pete: hi all", Messages("Global").Last());
+            Assert.Equal("pete: hello before", world.Get<Text>("New Chat Message PopUp/Message").text);
+
+            world.Click(Chat + "Chat Toggle");
+            Assert.Equal(0f, ((RectTransform)Driver.Find(Chat.TrimEnd('/')).transform).anchoredPosition.y);
+            world.Type(Chat + "Message Input", "hi pete");
+            world.Key(KeyCode.Return);
+            Assert.Equal(new[] { "pete: hello before", "olga: hi pete" }, Messages("Room"));
+            world.Click(Chat + "Chat Toggle");
+            pete.PublishMessage(room, "are you there?");
+            pete.PublishMessage(room, "hello?");
+            Driver.RunSeconds(0.5f);
+            Assert.Equal("2", world.Get<Text>(Chat + "Unread Badge/Count").text);
+            Assert.Equal("pete: hello?", world.Get<Text>("New Chat Message PopUp/Message").text);
+            world.Click(Chat + "Chat Toggle");
+            Assert.Equal(0f, world.Get<CanvasGroup>(Chat + "Unread Badge").alpha);
+
+            world.Click(Chat + "Global Tab");
+            Assert.False(world.Visible(Chat + "Messages/Content/Room Messages"));
+            world.Type(Chat + "Message Input", "hello world");
+            world.Click(Chat + "Send Button");
+            Assert.Equal("olga: hello world", Messages("Global").Last());
+            var received = new List<string>();
+            pete.MessagesArrived += (channel, messages) => received.AddRange(messages.Where(m => m.Sender == "olga").Select(m => channel + " " + m.Sender + ": " + m.Text));
+            pete.Service();
+            Assert.Equal(new[] { room + " olga: hi pete", "global olga: hello world" }, received);
+
+            world.Click(Chat + "Chat Toggle");
+            world.Click(Chat + "Input Toggle");
+            Assert.Equal(450f, ((RectTransform)Driver.Find(Chat.TrimEnd('/')).transform).anchoredPosition.y);
+        }
+
+        [Fact]
+        public void RoomChatIsOnlyInsideARoomAndOnlyOthersRoomMessagesCountAsUnread()
+        {
+            using var world = new World();
+            LogIn("ruth");
+            ShowChat();
+            Assert.False(world.Get<Button>(Chat + "Room Tab").IsInteractable());
+            Assert.False(Helper.SendRoomChatMessage("nobody hears"));
+
+            string room = CreateRoom();
+            ShowChat();
+            Assert.True(world.Get<Button>(Chat + "Room Tab").IsInteractable());
+            Assert.True(Helper.SendRoomChatMessage("mine"));
+            OtherChat("sam", "global").PublishMessage("global", "not counted");
+            Driver.RunSeconds(0.5f);
+            Assert.Equal(0f, world.Get<CanvasGroup>(Chat + "Unread Badge").alpha);
+            OtherChat("sam", room).PublishMessage(room, "counted");
+            Driver.RunSeconds(0.5f);
+            Assert.Equal("1", world.Get<Text>(Chat + "Unread Badge/Count").text);
+        }
+
+        [Theory]
+        [InlineData("Carol", "carol@example.com")]
+        [InlineData(null, null)]
+        public void FacebookLogsInReadsTheProfileSharesAndLogsOut(string firstName, string email)
+        {
+            Environment.SetEnvironmentVariable("FACEBOOK_FIRST_NAME", firstName);
+            Environment.SetEnvironmentVariable("FACEBOOK_EMAIL", email);
+            using var world = new World();
+            FacebookHelper facebook = FacebookHelper.FacebookHelperInstance;
+            var events = new List<string>();
+            facebook.OnUserLoggedToFacebook += (sender, success, token, error) => events.Add("logged " + success);
+            facebook.OnUserFirstNameRecived += (sender, name) => events.Add(name);
+            facebook.OnUserEmailRecived += (sender, mail) => events.Add(mail);
+            world.Click("Online Game Button");
+            world.Click(Login + "Facebook Button");
+            Assert.Equal(new[] { firstName, email, "logged True" }.Where(e => e != null), events);
+            Assert.Equal((firstName, email), (facebook.FirstName, facebook.Email));
+            Assert.True(Helper.IsConnected);
+            Assert.True(world.Visible("Canvas/Multiplayer Rooms Window"));
+
+            Assert.True(facebook.Share("Territory", "Play with me", "A board game", "http://game.example/", "http://game.example/icon.png"));
+            Assert.Contains("Share success.", world.Logs);
+            facebook.LogOut();
+            Assert.False(facebook.IsLoggedIn);
+            facebook.Share("Territory", "Play with me", "A board game", "http://game.example/", "http://game.example/icon.png");
+            Assert.Contains(world.Logs, line => line.StartsWith("Error during shareing"));
+        }
+
+        [Fact]
+        public void PushNotificationsRegisterOnceLoggedInLogMessagesAndUnregisterAsTheCodeSays()
+        {
+            using var world = new World();
+            PlayFabPushNotifications push = UnityEngine.Object.FindObjectOfType<PlayFabPushNotifications>();
+            LogIn("tina");
+            string playFabId = null;
+            PlayFabClientAPI.LoginWithCustomID(new PlayFab.ClientModels.LoginWithCustomIDRequest { CustomId = "tina" }, result => playFabId = result.PlayFabId, null);
+            Assert.Equal(playFabId, PlayFabIntegration.PlayFabIntegrationInstance.PlayfabId);
+            Assert.True(push.IsRegisteredForPushNotifications);
+            Assert.Contains(world.Logs.Last(l => l.StartsWith("GCM Token Received: ")).Substring(20), PlayFabClientAPI.RegisteredDeviceTokens);
+
+            PlayFabGoogleCloudMessaging._MessageCallback("Your turn in Den");
+            PlayFabGoogleCloudMessaging._MessageCallback("{\"room\":\"Den\"}");
+            Assert.Equal(new[] { "Push Message: Your turn in Den\n" }, world.Logs.Where(l => l.StartsWith("Push Message")).Distinct());
+            Assert.True(push.UnregisterForPush());
+            Assert.True(push.IsRegisteredForPushNotifications);
+        }
+    }
+}
