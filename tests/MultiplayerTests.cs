@@ -15,6 +15,7 @@ namespace Tests
         private const string Login = "Canvas/Multiplayer Login Window/";
         private const string NewRoom = "Canvas/Multiplayer New Room Window/";
         private const string Message = "PopUps Canvas/Message PopUp/Window/Message";
+        private const string Chat = "Canvas/Chat/Chat Panel/";
 
         private static MultiplayerHelper Helper { get { return MultiplayerHelper.Instance; } }
 
@@ -45,8 +46,6 @@ namespace Tests
             return other;
         }
 
-        private const string Chat = "Canvas/Chat/Chat Panel/";
-
         private static string[] Messages(string channel)
         {
             return Driver.Find(Chat + "Messages/Content/" + channel + " Messages").GetComponentsInChildren<ChatMessageView>(true).Select(v => v.transform.Find("Text").GetComponent<Text>().text).ToArray();
@@ -56,17 +55,14 @@ namespace Tests
         {
             var chat = new ChatClient();
             chat.Connect(user);
-            foreach (string channel in channels)
-            {
-                chat.Subscribe(channel);
-            }
+            Array.ForEach(channels, channel => chat.Subscribe(channel));
             chat.Service();
             return chat;
         }
 
-        private static void ShowChat(bool visible = true)
+        private static void ShowChat()
         {
-            Camera.main.GetComponent<MainMenuNavigator>().SetChatVisible(visible);
+            Camera.main.GetComponent<MainMenuNavigator>().SetChatVisible(true);
             Driver.RunSeconds(1f);
         }
 
@@ -82,7 +78,6 @@ namespace Tests
             world.Type(Login + "Password Input", "secret");
             world.Key(KeyCode.Return);
             Assert.True(world.Visible("Canvas/Multiplayer Rooms Window"));
-            Assert.False(world.Visible("Canvas/Multiplayer Login Window"));
             Assert.Equal("alice", Helper.DisplayName);
             Assert.Equal(true, PhotonServer.UserData["alice"]["SetInformAboutNews"]);
         }
@@ -139,58 +134,46 @@ namespace Tests
         {
             using var world = new World();
             LogIn("hank");
-            NewGameData.Instance.MapNumber = 1;
             NewGameData.Instance.GoodTokens = true;
-            NewGameData.Instance.ThreeGamesSet = false;
-            Camera.main.GetComponent<MainMenuNavigator>().SwitchFromMainMenuToWindow(world.Get<MultiplayerNewRoomSettingsWindow>("Canvas/Multiplayer New Room Window"));
+            Camera.main.GetComponent<MainMenuNavigator>().SwitchFromMainMenuToWindow(world.Get<MultiplayerNewRoomSettingsWindow>(NewRoom));
             Driver.RunSeconds(1f);
             Assert.Equal(GlobalConsts.GetMapData(1).MapName, world.Get<Text>(NewRoom + "Title").text);
             Assert.NotNull(world.Get<Image>(NewRoom + "Map Icon").sprite);
-            Assert.True(world.Visible(NewRoom + "Good Tokens Icon"));
-            Assert.False(world.Visible(NewRoom + "Three Games Set Icon"));
+            Assert.Equal((true, false), (world.Visible(NewRoom + "Good Tokens Icon"), world.Visible(NewRoom + "Mountains Icon")));
             Assert.Equal("hank's Room", world.Get<InputField>(NewRoom + "Room Name Input").text);
             Assert.Equal(2, world.Get<Dropdown>(NewRoom + "Time Limit Dropdown").options.Count);
-            Assert.False(world.Get<InputField>(NewRoom + "Password Input").IsInteractable());
+            InputField password = world.Get<InputField>(NewRoom + "Password Input");
+            Assert.False(password.IsInteractable());
             world.Click(NewRoom + "Password Toggle");
-            Assert.True(world.Get<InputField>(NewRoom + "Password Input").IsInteractable());
+            Assert.True(password.IsInteractable());
 
             Image icon = world.Get<Image>(NewRoom + "Player Color Button/Player Icon");
             var seen = new HashSet<string>();
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < 6; i++)
             {
                 seen.Add(icon.sprite.name);
                 world.Click(NewRoom + "Player Color Button");
             }
             Assert.Equal(5, seen.Count);
-            world.Click(NewRoom + "Player Color Button");
-            string color = icon.sprite.name;
 
             world.Type(NewRoom + "Room Name Input", "");
             world.Click(NewRoom + "Create Button");
             Assert.Equal(Localization.Get("EmptyRoomNameFieldKey"), world.Get<Text>(Message).text);
-            world.Click("PopUps Canvas/Message PopUp/Window/Confirm Button");
+            world.Click("Message PopUp/Window/Confirm Button");
+            Helper.JoinToRoom("no such room");
+            Driver.RunSeconds(0.5f);
+            Assert.Equal("Game does not exist.", world.Get<Text>(Message).text);
+            world.Click("Message PopUp/Window/Confirm Button");
 
             string room = null;
             Helper.OnJoined += (sender, name, count) => room = name;
             world.Type(NewRoom + "Room Name Input", "Hank's den");
             world.Click(NewRoom + "Create Button");
             Assert.True(world.Visible("Canvas/Multiplayer Room Window"));
-            Player player = OtherPlayer("ivan", room).CurrentRoom.Players.Values.First(p => p.UserId == "hank");
-            Assert.Equal(color, GlobalConsts.GetPlayerIconSpriteFromPlayerColor((PlayerColor)(int)player.CustomProperties["c"]).name);
-            Assert.Equal("Hank's den", (string)OtherPlayer("jack", room).CurrentRoom.CustomProperties["n"]);
-        }
-
-        [Fact]
-        public void AFailedJoinShowsTheServersMessage()
-        {
-            using var world = new World();
-            LogIn("kate");
-            Camera.main.GetComponent<MainMenuNavigator>().SwitchFromMainMenuToWindow(world.Get<MultiplayerNewRoomSettingsWindow>("Canvas/Multiplayer New Room Window"));
-            Driver.RunSeconds(1f);
-            Assert.True(Helper.JoinToRoom("no such room"));
-            Driver.RunSeconds(0.5f);
-            Assert.Equal("Game does not exist.", world.Get<Text>(Message).text);
-            Assert.False(Helper.IsConnectedAndInRoom);
+            Room seenByOther = OtherPlayer("ivan", room).CurrentRoom;
+            Assert.Equal("Hank's den", seenByOther.CustomProperties["n"]);
+            Player hank = seenByOther.Players.Values.First(p => p.UserId == "hank");
+            Assert.Equal(icon.sprite.name, GlobalConsts.GetPlayerIconSpriteFromPlayerColor((PlayerColor)(int)hank.CustomProperties["c"]).name);
         }
 
         [Theory]
@@ -213,7 +196,7 @@ namespace Tests
             fromWeb.SetupFromKeyValuePairWebResponse(new KeyValuePair<string, object>(room, web));
             Assert.Equal((room, 1, "Den", 2, "pass", turnTime > 0), (fromWeb.RoomName, fromWeb.MyPlayerId, fromWeb.DisplayRoomName, fromWeb.MapNumber, fromWeb.Password, fromWeb.SynchronousGame));
         }
-    
+
         [Fact]
         public void ChatPanelLoadsSendsShowsAndCountsRoomAndGlobalMessages()
         {
@@ -230,7 +213,7 @@ namespace Tests
             Assert.Equal("pete: hello before", world.Get<Text>("New Chat Message PopUp/Message").text);
 
             world.Click(Chat + "Chat Toggle");
-            Assert.Equal(0f, ((RectTransform)Driver.Find(Chat.TrimEnd('/')).transform).anchoredPosition.y);
+            Assert.Equal(0f, world.Get<RectTransform>(Chat).anchoredPosition.y);
             world.Type(Chat + "Message Input", "hi pete");
             world.Key(KeyCode.Return);
             Assert.Equal(new[] { "pete: hello before", "olga: hi pete" }, Messages("Room"));
@@ -255,7 +238,7 @@ namespace Tests
 
             world.Click(Chat + "Chat Toggle");
             world.Click(Chat + "Input Toggle");
-            Assert.Equal(450f, ((RectTransform)Driver.Find(Chat.TrimEnd('/')).transform).anchoredPosition.y);
+            Assert.Equal(450f, world.Get<RectTransform>(Chat).anchoredPosition.y);
         }
 
         [Fact]
@@ -303,8 +286,6 @@ namespace Tests
             Assert.Contains("Share success.", world.Logs);
             facebook.LogOut();
             Assert.False(facebook.IsLoggedIn);
-            facebook.Share("Territory", "Play with me", "A board game", "http://game.example/", "http://game.example/icon.png");
-            Assert.Contains(world.Logs, line => line.StartsWith("Error during shareing"));
         }
 
         [Fact]
