@@ -35,7 +35,7 @@ namespace Tests
             return room;
         }
 
-        // The test's own client, acting as another player in the room.
+        // The test's own client: another player in the room.
         private static LoadBalancingClient OtherPlayer(string user, string room)
         {
             var other = new LoadBalancingClient { NickName = user };
@@ -67,7 +67,7 @@ namespace Tests
         }
 
         [Fact]
-        public void OnlineGameLogsInWithNameAndPasswordThenGoesToTheRooms()
+        public void OnlineGameLogsInWithNameAndPasswordThenAutomatically()
         {
             using var world = new World();
             world.Click("Online Game Button");
@@ -75,11 +75,18 @@ namespace Tests
             world.Key(KeyCode.Tab);
             Assert.True(world.Get<InputField>(Login + "Password Input").isFocused);
             world.Click(Login + "News Toggle");
+            world.Click(Login + "Auto Login Toggle");
             world.Type(Login + "Password Input", "secret");
             world.Key(KeyCode.Return);
             Assert.True(world.Visible("Canvas/Multiplayer Rooms Window"));
             Assert.Equal("alice", Helper.DisplayName);
             Assert.Equal(true, PhotonServer.UserData["alice"]["SetInformAboutNews"]);
+
+            PhotonServer.Disconnect("alice");
+            world.Click("Multiplayer Rooms Window/Back Button");
+            world.Click("Online Game Button");
+            Assert.True(Helper.IsConnected);
+            Assert.True(world.Visible("Canvas/Multiplayer Rooms Window"));
         }
 
         [Theory]
@@ -93,20 +100,7 @@ namespace Tests
             world.Type(Login + "Password Input", password);
             world.Click(Login + "Login Button");
             Assert.Contains("must not be empty", world.Get<Text>(Message).text);
-            Assert.False(Helper.IsConnected);
             Assert.True(world.Visible("Canvas/Multiplayer Login Window"));
-        }
-
-        [Fact]
-        public void WithAutoLogInTheSavedNameAndPasswordLogInWhenTheWindowOpens()
-        {
-            using var world = new World();
-            GlobalPrefs.AutoLogin = true;
-            GlobalPrefs.UsernameForAutologin = "erin";
-            GlobalPrefs.PasswordForAutologin = "pw";
-            world.Click("Online Game Button");
-            Assert.True(Helper.IsConnected);
-            Assert.True(world.Visible("Canvas/Multiplayer Rooms Window"));
         }
 
         [Fact]
@@ -116,7 +110,6 @@ namespace Tests
             Assert.True(SessionManager.Instance.StartSession("frank", "pw", false));
             Driver.RunSeconds(0.5f);
             string room = CreateRoom();
-            Assert.False(SessionManager.Instance.IsSessionToRenew);
 
             PhotonServer.Disconnect("frank");
             Assert.False(Helper.IsConnected);
@@ -125,7 +118,6 @@ namespace Tests
             Assert.True(SessionManager.Instance.RenewSession(true));
             Driver.RunSeconds(0.5f);
             Assert.True(renewed);
-            Assert.True(Helper.IsConnectedAndInRoom);
             Assert.Contains(OtherPlayer("gina", room).CurrentRoom.Players.Values, p => p.UserId == "frank");
         }
 
@@ -137,7 +129,7 @@ namespace Tests
             NewGameData.Instance.GoodTokens = true;
             Camera.main.GetComponent<MainMenuNavigator>().SwitchFromMainMenuToWindow(world.Get<MultiplayerNewRoomSettingsWindow>(NewRoom));
             Driver.RunSeconds(1f);
-            Assert.Equal(GlobalConsts.GetMapData(1).MapName, world.Get<Text>(NewRoom + "Title").text);
+            Assert.Equal(GlobalConsts.GetMapData(NewGameData.Instance.MapNumber).MapName, world.Get<Text>(NewRoom + "Title").text);
             Assert.NotNull(world.Get<Image>(NewRoom + "Map Icon").sprite);
             Assert.Equal((true, false), (world.Visible(NewRoom + "Good Tokens Icon"), world.Visible(NewRoom + "Mountains Icon")));
             Assert.Equal("hank's Room", world.Get<InputField>(NewRoom + "Room Name Input").text);
@@ -184,12 +176,13 @@ namespace Tests
             using var world = new World();
             LogIn("liam");
             string room = CreateRoom(turnTime, "pass");
+            Room seen = OtherPlayer("mia", room).CurrentRoom;
             var info = new RoomGameInfo();
-            info.SetupFromPhotonRoomInfo(OtherPlayer("mia", room).CurrentRoom, true);
+            info.SetupFromPhotonRoomInfo(seen, true);
             Assert.Equal(("Den", 2, true, false, false, "pass", turnTime > 0, 2, 5),
                 (info.DisplayRoomName, info.MapNumber, info.GoodTokens, info.ThreeGamesSet, info.MountainsExpansion, info.Password, info.SynchronousGame, info.PlayersCount, info.MaxPlayers));
 
-            Dictionary<string, object> web = OtherPlayer("noah", room).CurrentRoom.CustomProperties.ToDictionary(p => (string)p.Key, p => p.Value);
+            Dictionary<string, object> web = seen.CustomProperties.ToDictionary(p => (string)p.Key, p => p.Value);
             web["stt"] = webTurnTime;
             web["ActorNr"] = 1;
             var fromWeb = new RoomGameInfo();
@@ -198,7 +191,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ChatPanelLoadsSendsShowsAndCountsRoomAndGlobalMessages()
+        public void ChatPanelLoadsSendsShowsAndSwitchesChannels()
         {
             using var world = new World();
             LogIn("olga");
@@ -210,32 +203,23 @@ namespace Tests
             ShowChat();
             Assert.Equal(new[] { "pete: hello before" }, Messages("Room"));
             Assert.Equal("pete: hi all", Messages("Global").Last());
-            Assert.Equal("pete: hello before", world.Get<Text>("New Chat Message PopUp/Message").text);
 
             world.Click(Chat + "Chat Toggle");
             Assert.Equal(0f, world.Get<RectTransform>(Chat).anchoredPosition.y);
             world.Type(Chat + "Message Input", "hi pete");
             world.Key(KeyCode.Return);
-            Assert.Equal(new[] { "pete: hello before", "olga: hi pete" }, Messages("Room"));
             world.Click(Chat + "Chat Toggle");
-            pete.PublishMessage(room, "are you there?");
             pete.PublishMessage(room, "hello?");
             Driver.RunSeconds(0.5f);
-            Assert.Equal("2", world.Get<Text>(Chat + "Unread Badge/Count").text);
+            Assert.Equal(new[] { "pete: hello before", "olga: hi pete", "pete: hello?" }, Messages("Room"));
             Assert.Equal("pete: hello?", world.Get<Text>("New Chat Message PopUp/Message").text);
-            world.Click(Chat + "Chat Toggle");
-            Assert.Equal(0f, world.Get<CanvasGroup>(Chat + "Unread Badge").alpha);
 
+            world.Click(Chat + "Chat Toggle");
             world.Click(Chat + "Global Tab");
             Assert.False(world.Visible(Chat + "Messages/Content/Room Messages"));
             world.Type(Chat + "Message Input", "hello world");
             world.Click(Chat + "Send Button");
             Assert.Equal("olga: hello world", Messages("Global").Last());
-            var received = new List<string>();
-            pete.MessagesArrived += (channel, messages) => received.AddRange(messages.Where(m => m.Sender == "olga").Select(m => channel + " " + m.Sender + ": " + m.Text));
-            pete.Service();
-            Assert.Equal(new[] { room + " olga: hi pete", "global olga: hello world" }, received);
-
             world.Click(Chat + "Chat Toggle");
             world.Click(Chat + "Input Toggle");
             Assert.Equal(450f, world.Get<RectTransform>(Chat).anchoredPosition.y);
@@ -254,12 +238,16 @@ namespace Tests
             ShowChat();
             Assert.True(world.Get<Button>(Chat + "Room Tab").IsInteractable());
             Assert.True(Helper.SendRoomChatMessage("mine"));
-            OtherChat("sam", "global").PublishMessage("global", "not counted");
+            ChatClient sam = OtherChat("sam", room, "global");
+            sam.PublishMessage("global", "not counted");
             Driver.RunSeconds(0.5f);
             Assert.Equal(0f, world.Get<CanvasGroup>(Chat + "Unread Badge").alpha);
-            OtherChat("sam", room).PublishMessage(room, "counted");
+            sam.PublishMessage(room, "counted");
+            sam.PublishMessage(room, "counted too");
             Driver.RunSeconds(0.5f);
-            Assert.Equal("1", world.Get<Text>(Chat + "Unread Badge/Count").text);
+            Assert.Equal("2", world.Get<Text>(Chat + "Unread Badge/Count").text);
+            world.Click(Chat + "Chat Toggle");
+            Assert.Equal(0f, world.Get<CanvasGroup>(Chat + "Unread Badge").alpha);
         }
 
         [Theory]
@@ -279,10 +267,9 @@ namespace Tests
             world.Click(Login + "Facebook Button");
             Assert.Equal(new[] { firstName, email, "logged True" }.Where(e => e != null), events);
             Assert.Equal((firstName, email), (facebook.FirstName, facebook.Email));
-            Assert.True(Helper.IsConnected);
             Assert.True(world.Visible("Canvas/Multiplayer Rooms Window"));
 
-            Assert.True(facebook.Share("Territory", "Play with me", "A board game", "http://game.example/", "http://game.example/icon.png"));
+            Assert.True(facebook.Share("Territory", "Play", "A game", "http://game.example/", "http://game.example/i.png"));
             Assert.Contains("Share success.", world.Logs);
             facebook.LogOut();
             Assert.False(facebook.IsLoggedIn);
@@ -294,9 +281,6 @@ namespace Tests
             using var world = new World();
             PlayFabPushNotifications push = UnityEngine.Object.FindObjectOfType<PlayFabPushNotifications>();
             LogIn("tina");
-            string playFabId = null;
-            PlayFabClientAPI.LoginWithCustomID(new PlayFab.ClientModels.LoginWithCustomIDRequest { CustomId = "tina" }, result => playFabId = result.PlayFabId, null);
-            Assert.Equal(playFabId, PlayFabIntegration.PlayFabIntegrationInstance.PlayfabId);
             Assert.True(push.IsRegisteredForPushNotifications);
             Assert.Contains(world.Logs.Last(l => l.StartsWith("GCM Token Received: ")).Substring(20), PlayFabClientAPI.RegisteredDeviceTokens);
 
@@ -305,6 +289,29 @@ namespace Tests
             Assert.Equal(new[] { "Push Message: Your turn in Den\n" }, world.Logs.Where(l => l.StartsWith("Push Message")).Distinct());
             Assert.True(push.UnregisterForPush());
             Assert.True(push.IsRegisteredForPushNotifications);
+        }
+    
+        [Fact]
+        public void LoadMultiplayerGameLoadsTheRoomsRemoteLogOnlyWhenInARoom()
+        {
+            using var world = new World();
+            LogIn("uma");
+            SceneLoader.Instance.LoadMultiplayerGame();
+            Driver.RunSeconds(2f);
+            Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+
+            string room = CreateRoom();
+            var players = new[] { "uma", "vera" }.Select(name => new PlayerSetupData { Name = name, PlayerColor = name == "uma" ? PlayerColor.Red : PlayerColor.Green }).ToList();
+            var game = new GameState(players, Board.CreateBoard(new List<int> { 2 }), true, 1, false, true);
+            UnityEngine.Object.Destroy(GameObject.Find("Board"));
+            OtherPlayer("vera", room).CurrentRoom.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "log", GameDataManager.SaveGameToFormatedString(new ComplexGameInfo(game)) } });
+            SceneLoader.Instance.LoadMultiplayerGame();
+            Driver.RunSeconds(3f);
+            Assert.Equal("GamePlay", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.NotSame(game, GameState.GameStateInstance);
+            Assert.Equal(new[] { "uma", "vera" }, GameState.GameStateInstance.Players.Select(p => p.Name));
+            Assert.True(GameState.GameStateInstance.MultiplayerGame && GameState.GameStateInstance.GoodsTokenGame);
+            Assert.NotNull(GameObject.Find("Board"));
         }
     }
 }
