@@ -177,7 +177,7 @@ namespace ExitGames.Client.Photon.Chat
             return true;
         }
 
-        public bool IsSubscribed(string channel)
+        internal bool IsSubscribed(string channel)
         {
             return UserId != null && channels.Contains(channel);
         }
