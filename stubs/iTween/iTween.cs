@@ -67,8 +67,11 @@ public class iTween : MonoBehaviour
 
     private static void Launch(GameObject target, string type, Hashtable args)
     {
-        // A new tween of a kind replaces the running one of that kind, as in iTween.
-        Stop(target, type);
+        // A new tween of a kind replaces the running one of that kind, as in iTween; value tweens never conflict.
+        if (type != "value")
+        {
+            Stop(target, type);
+        }
         iTween tween = target.AddComponent<iTween>();
         tween.type = type;
         tween.args = args;
