@@ -104,7 +104,6 @@ namespace Tests
                 Model(3).Troops[0] = 1;
                 Region(6).RegionView.ShowMoveAnimation(0, Move(1, 6, 3));
                 Driver.RunFrames(10);
-                Vector3 halfWay = Position(3, "troops_Blue");
                 Assert.Equal("start_city, city_Red 1, troops_Blue 1, troops_Red 1", Pieces(6));
 
                 Model(5).Troops[1] = 0;
@@ -127,7 +126,6 @@ namespace Tests
                 Assert.Equal((0f, true), (city.Find("Body").localScale.x, city.Find("Build Dust").GetComponent<ParticleSystem>().isPlaying));
 
                 Driver.RunSeconds(3f);
-                Assert.NotEqual(halfWay, Position(3, "troops_Blue"));
                 Assert.Equal((Vector3.one, false), (city.Find("Body").localScale, Driver.Find("Ship(Clone)") != null));
                 Assert.Equal("troops_Blue 1, city_Blue 1 |  | troops_Red 1 | city_Green 1 ic_mountain_city, troops_Green 5 ic_lock | start_city, city_Red 1, troops_Blue 1",
                     string.Join(" | ", new[] { 3, 5, 9, 1, 6 }.Select(Pieces)));

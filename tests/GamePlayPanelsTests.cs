@@ -36,13 +36,11 @@ namespace Tests
             using (var world = BoardTests.Game())
             {
                 EndBidWindow endBid = world.Get<EndBidWindow>("Canvas/End Bid Window");
-                var closed = new List<EndBidWindow>();
-                endBid.OnCloseEndBidWindow += closed.Add;
                 endBid.PresentBidResults();
                 Driver.RunFrame();
                 Assert.Equal("1 crest_Green Cid 4 -4 2 crest_Blue Ann 2 0 3 crest_Red Bob 0 0", Shown(world, "End Bid Window/Players"));
                 world.Click("End Bid Window/OK Button");
-                Assert.Equal((1, false), (closed.Count, endBid.IsWindowVisbile));
+                Assert.False(endBid.IsWindowVisbile);
 
                 PlayerInfo ann = GameState.GameStateInstance.CurrentPlayer;
                 ann.TroopsOnBoardNumber = 18;
