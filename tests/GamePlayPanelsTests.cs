@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Host;
 using UnityEngine;
 using UnityEngine.UI;
@@ -135,13 +136,22 @@ namespace Tests
                 Assert.Equal("action_BuildCity 1 <b>Additional payment</b>", Shown(world, "Extra Cards"));
 
                 SelectFirstPlayerControlsPanel chooser = world.Get<SelectFirstPlayerControlsPanel>("Canvas/Select First Player Panel");
-                chooser.Setup(new PlayerInfo { Name = "Ann" }, true);
+                Choose(chooser, new PlayerInfo { Name = "Ann" }, true);
                 Assert.Equal("Ann, choose the player who starts.", Shown(world, "Select First Player Panel/Label"));
-                chooser.Setup(new PlayerInfo { Name = "Bob" }, false);
+                Choose(chooser, new PlayerInfo { Name = "Bob" }, false);
                 Assert.Equal("Bob is choosing the player who starts.", Shown(world, "Select First Player Panel/Label"));
-                chooser.Setup(null, false);
+                Choose(chooser, null, false);
                 Assert.False(world.Visible("Canvas/Select First Player Panel"));
             }
+        }
+
+        // Who chooses the first player is set by the game's controller, which the first commit does not hold.
+        private static void Choose(PlayerOrderControlsPanel panel, PlayerInfo player, bool interactable)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            typeof(PlayerOrderControlsPanel).GetField("currentPlayer", flags).SetValue(panel, player);
+            typeof(PlayerOrderControlsPanel).GetField("interactable", flags).SetValue(panel, interactable);
+            typeof(PlayerOrderControlsPanel).GetMethod("refreshLabelsAndButtons", flags).Invoke(panel, null);
         }
     }
 }

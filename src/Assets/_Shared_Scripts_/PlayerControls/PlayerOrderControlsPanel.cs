@@ -14,15 +14,8 @@ public class PlayerOrderControlsPanel : MonoBehaviour
     protected bool interactable;
 
     /// <summary>
-    /// Shows the panel for the player who chooses (interactable when the local player may choose); null hides it.
+    /// Shows the panel while a player chooses (interactable when the local player may choose).
     /// </summary>
-    public void Setup(PlayerInfo player, bool interactable)
-    {
-        currentPlayer = player;
-        this.interactable = interactable;
-        refreshLabelsAndButtons();
-    }
-
     protected virtual void refreshLabelsAndButtons()
     {
         gameObject.SetActive(currentPlayer != null);
