@@ -112,7 +112,8 @@ namespace Host
 
         /// <summary>
         /// An object by its path of names from a scene root, else the one whose path ends so (active first);
-        /// NAME#N picks the N-th of the active objects named so (from 1), e.g. "Map List Element(Clone)#3".
+        /// NAME#N picks the N-th of the active objects named so (from 1), e.g. "Map List Element(Clone)#3"; else the
+        /// control whose label reads so, e.g. "OK".
         /// </summary>
         public static GameObject Resolve(string path)
         {
@@ -131,6 +132,12 @@ namespace Host
             var matches = Driver.Roots.SelectMany(Show.Descendants)
                 .Where(go => ("/" + Show.PathOf(go)).EndsWith("/" + path, StringComparison.Ordinal)).ToList();
             var active = matches.Where(go => go.activeInHierarchy).ToList();
+            if (matches.Count == 0)
+            {
+                // What a person reads: the control whose label shows the text.
+                active = Driver.Roots.SelectMany(Show.Descendants).Where(go => go.activeInHierarchy && go.GetComponent<UnityEngine.UI.Text>()?.text == path)
+                    .Select(go => go.transform.parent != null && go.transform.parent.GetComponent<UnityEngine.UI.Selectable>() != null ? go.transform.parent.gameObject : go).ToList();
+            }
             return index > 1 ? active.ElementAtOrDefault(index - 1) : active.FirstOrDefault() ?? matches.FirstOrDefault();
         }
     }
