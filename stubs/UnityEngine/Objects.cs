@@ -345,7 +345,6 @@ namespace UnityEngine
         [NonSerialized] internal List<Transform> children = new List<Transform>();
         internal Vector3 localPositionValue;
         internal Vector3 localScaleValue = Vector3.one;
-        internal Quaternion localRotationValue = Quaternion.identity;
 
         public Transform parent
         {
@@ -368,7 +367,6 @@ namespace UnityEngine
 
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
 
         public void SetParent(Transform newParent) { SetParent(newParent, true); }
 
@@ -433,18 +431,6 @@ namespace UnityEngine
             set { localScaleValue = value; }
         }
 
-        public Quaternion localRotation
-        {
-            get { return localRotationValue; }
-            set { localRotationValue = value; }
-        }
-
-        public Quaternion rotation
-        {
-            get { return localRotationValue; }
-            set { localRotationValue = value; }
-        }
-
         public Vector3 lossyScale
         {
             get
@@ -478,7 +464,6 @@ namespace UnityEngine
             children = other.children;
             localPositionValue = other.localPositionValue;
             localScaleValue = other.localScaleValue;
-            localRotationValue = other.localRotationValue;
             if (parentTransform != null)
             {
                 parentTransform.children[parentTransform.children.IndexOf(other)] = this;

@@ -30,9 +30,7 @@ namespace UnityEngine.UI
 
     public struct Navigation
     {
-        public Selectable selectOnUp { get; set; }
         public Selectable selectOnDown { get; set; }
-        public Selectable selectOnLeft { get; set; }
         public Selectable selectOnRight { get; set; }
     }
 
@@ -285,13 +283,11 @@ namespace UnityEngine.UI
     public class ScrollRect : UIBehaviour
     {
         [SerializeField] private RectTransform m_Content;
-        [SerializeField] private RectTransform m_Viewport;
         [SerializeField] private bool m_Horizontal = true;
         [SerializeField] private bool m_Vertical = true;
         [SerializeField] private float m_VerticalNormalizedPosition = 1f;
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-        public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
         public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
         public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
         public Vector2 velocity { get; private set; }
@@ -308,7 +304,7 @@ namespace UnityEngine.UI
             set
             {
                 m_VerticalNormalizedPosition = Mathf.Clamp01(value);
-                RectTransform view = m_Viewport ?? transform as RectTransform;
+                RectTransform view = transform as RectTransform;
                 if (m_Content != null && view != null)
                 {
                     float hidden = Math.Max(0f, m_Content.rect.height - view.rect.height);
