@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Text.Json;
 using UnityEngine;
 
@@ -16,8 +15,6 @@ public static class GlobalConsts
     private const string mapsDataPath = "Maps";
     private const string mapInAppIdPrefix = "com.quanovo.territory.map";
     private const string mountainsExpansionInAppId = "com.quanovo.territory.mountains";
-
-    private static Dictionary<int, MapData> mapsData = null;
 
     #region Player colours
 
@@ -74,21 +71,22 @@ public static class GlobalConsts
     /// </summary>
     public static MapData GetMapData(int mapNumber)
     {
-        MapData result = new MapData();
-        result.MapName = string.Empty;
-        result.MapDescription = string.Empty;
-        result.MapSpriteName = string.Empty;
-
-        MapData mapData;
-        if (loadMapsData().TryGetValue(mapNumber, out mapData))
+        MapData mapData = new MapData();
+        using (JsonDocument document = JsonDocument.Parse(Resources.Load<TextAsset>(mapsDataPath).text))
         {
-            result.MapName = mapData.MapName;
-            result.MapDescription = mapData.MapDescription;
-            result.MapSpriteName = mapData.MapSpriteName;
+            foreach (JsonElement map in document.RootElement.GetProperty("maps").EnumerateArray())
+            {
+                if (map.GetProperty("number").GetInt32() == mapNumber)
+                {
+                    mapData.MapName = map.GetProperty("name").GetString();
+                    mapData.MapDescription = map.GetProperty("description").GetString();
+                    mapData.MapSpriteName = map.GetProperty("sprite").GetString();
+                }
+            }
         }
-        result.IsBought = IsMapBought(mapNumber);
+        mapData.IsBought = IsMapBought(mapNumber);
 
-        return result;
+        return mapData;
     }
 
     /// <summary>
@@ -151,61 +149,6 @@ public static class GlobalConsts
     private static Sprite getUISprite(string spriteNamePrefix, PlayerColor playerColor)
     {
         return QuanovoAtlasesCollector.Instance.UIAtlas.GetSpriteByName(spriteNamePrefix + playerColor);
-    }
-
-    private static Dictionary<int, MapData> loadMapsData()
-    {
-        if (mapsData != null)
-        {
-            return mapsData;
-        }
-
-        Dictionary<int, MapData> loadedMapsData = new Dictionary<int, MapData>();
-        TextAsset mapsDataFile = Resources.Load<TextAsset>(mapsDataPath);
-        if (mapsDataFile == null)
-        {
-            Debug.LogError("Maps data file not found: " + mapsDataPath);
-            return loadedMapsData;
-        }
-
-        JsonDocumentOptions options = new JsonDocumentOptions();
-        options.AllowTrailingCommas = true;
-        options.CommentHandling = JsonCommentHandling.Skip;
-
-        using (JsonDocument document = JsonDocument.Parse(mapsDataFile.text, options))
-        {
-            JsonElement maps;
-            if (document.RootElement.ValueKind == JsonValueKind.Object && document.RootElement.TryGetProperty("maps", out maps) && maps.ValueKind == JsonValueKind.Array)
-            {
-                foreach (JsonElement map in maps.EnumerateArray())
-                {
-                    JsonElement number;
-                    if (map.ValueKind == JsonValueKind.Object && map.TryGetProperty("number", out number) && number.ValueKind == JsonValueKind.Number)
-                    {
-                        MapData mapData = new MapData();
-                        mapData.MapName = getStringProperty(map, "name");
-                        mapData.MapDescription = getStringProperty(map, "description");
-                        mapData.MapSpriteName = getStringProperty(map, "sprite");
-                        loadedMapsData[number.GetInt32()] = mapData;
-                    }
-                }
-            }
-        }
-
-        mapsData = loadedMapsData;
-
-        return mapsData;
-    }
-
-    private static string getStringProperty(JsonElement element, string propertyName)
-    {
-        JsonElement property;
-        if (element.TryGetProperty(propertyName, out property) && property.ValueKind == JsonValueKind.String)
-        {
-            return property.GetString();
-        }
-
-        return string.Empty;
     }
 
     #endregion
