@@ -29,38 +29,18 @@ public static class Localization
 
     private static Dictionary<string, string> loadTexts()
     {
-        if (texts != null)
+        if (texts == null)
         {
-            return texts;
-        }
-
-        Dictionary<string, string> loadedTexts = new Dictionary<string, string>();
-        TextAsset languageFile = Resources.Load<TextAsset>(languageFilePath);
-        if (languageFile == null)
-        {
-            Debug.LogError("Localization file not found: " + languageFilePath);
-            return loadedTexts;
-        }
-
-        string[] lines = languageFile.text.Split('\n');
-        for (int i = 0; i < lines.Length; i++)
-        {
-            string line = lines[i].TrimEnd('\r');
-            int separatorIndex = line.IndexOf('=');
-            if (separatorIndex <= 0 || line.TrimStart().StartsWith("#"))
+            texts = new Dictionary<string, string>();
+            foreach (string line in Resources.Load<TextAsset>(languageFilePath).text.Split('\n'))
             {
-                continue;
-            }
-
-            string key = line.Substring(0, separatorIndex).Trim();
-            string value = line.Substring(separatorIndex + 1).Replace("\\n", "\n");
-            if (key.Length > 0)
-            {
-                loadedTexts[key] = value;
+                int separatorIndex = line.IndexOf('=');
+                if (separatorIndex > 0 && !line.StartsWith("#"))
+                {
+                    texts[line.Substring(0, separatorIndex).Trim()] = line.Substring(separatorIndex + 1).TrimEnd('\r').Replace("\\n", "\n");
+                }
             }
         }
-
-        texts = loadedTexts;
 
         return texts;
     }
