@@ -84,7 +84,9 @@ namespace Host
             Ui.Set(panel, "playerIconButton", iconButton);
             Ui.Set(panel, "playerIconImage", Ui.Image(iconButton.gameObject, "Player Icon", 80f, 80f));
             PlayerAvatar avatar = Ui.Node(go, "Player Avatar", 80f, 80f, 50f, 130f).AddComponent<PlayerAvatar>();
-            Ui.Set(avatar, "avatarImage", Ui.Image(avatar.gameObject, "Avatar", 80f, 80f));
+            Image avatarImage = Ui.Image(avatar.gameObject, "Avatar", 80f, 80f);
+            avatarImage.raycastTarget = false; // shown over the icon button, it lets the button's clicks through
+            Ui.Set(avatar, "avatarImage", avatarImage);
             Ui.Set(panel, "playerAvatar", avatar);
             Ui.Set(panel, "currentPlayerCrestIcon", Ui.Image(go, "Crest", 60f, 60f, 200f, 130f));
             Ui.Set(panel, "playerNameText", Ui.Text(go, "Player Name", string.Empty, 240f, 40f, 130f, 70f));

@@ -14,7 +14,7 @@ namespace Host
             ("Three Games Set Toggle", "Tooltip_ThreeGamesSet", Pivot.Up),
             ("Mountains Expansion Toggle", "Tooltip_MountainsExpansion", Pivot.Up),
             ("Mountains Lock Button", "Tooltip_MountainsLocked", Pivot.Up),
-            ("Current Player Panel", "Tooltip_CurrentPlayer", Pivot.Right),
+            ("Player Icon Button", "Tooltip_CurrentPlayer", Pivot.Right),
             ("Cost Icon", "Tooltip_ExtraCardsCost", Pivot.Left),
         };
 

@@ -50,6 +50,10 @@ namespace Tests
                 current.Refresh();
                 Driver.RunSeconds(1f);
                 Assert.Equal((0f, "player_icon_Blue crest_Blue Ann red_glow 3/3 red_glow 18/18 red_glow 0"), (Position(world, "Current Player Panel"), Shown(world, "Current Player Panel")));
+                int iconClicks = 0;
+                current.OnPlayerIconClicked += sender => iconClicks++;
+                world.Click("Current Player Panel/Player Icon Button");
+                Assert.Equal(1, iconClicks);
                 current.SwitchToPlayer(GameState.GameStateInstance.Players[1]);
                 Driver.RunFrames(15);
                 Assert.True(Position(world, "Current Player Panel") < -200f);

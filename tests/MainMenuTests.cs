@@ -201,11 +201,13 @@ namespace Tests
                 {
                 }
             }) { IsBackground = true }.Start();
-            Environment.SetEnvironmentVariable("NEWS_BLOG_URL", "http://localhost:" + port + "/blog/");
             try
             {
+                // The first launch, without news, hides the badge; it is recorded all the same, so the second shows it.
                 using var world = new World(null);
-                PlayerPrefs.SetInt("LaunchedBefore", 1);
+                Assert.Equal("0", LoadMenuAndReadBadge(world, "0"));
+                Driver.Reset();
+                Environment.SetEnvironmentVariable("NEWS_BLOG_URL", "http://localhost:" + port + "/blog/");
                 Assert.Equal("2", LoadMenuAndReadBadge(world, "2"));
                 Assert.Equal(1f, world.Get<CanvasGroup>("Canvas/Main Menu/News Badge").alpha);
 

@@ -76,6 +76,7 @@ namespace UnityEngine
         internal static int frameCount;
         private static int phase;
         internal static string activeScene = string.Empty;
+        private static bool runStarted;
         internal static string pendingScene;
         internal static AsyncOperation pendingSceneOperation;
 
@@ -500,6 +501,20 @@ namespace UnityEngine
             {
                 EndDefer();
             }
+            if (!runStarted)
+            {
+                runStarted = true;
+                foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetReferencedAssemblies().Any(r => r.Name == "Stubs")))
+                {
+                    foreach (MethodInfo method in assembly.GetTypes().SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)))
+                    {
+                        if (method.IsDefined(typeof(RuntimeInitializeOnLoadMethodAttribute), false))
+                        {
+                            method.Invoke(null, null);
+                        }
+                    }
+                }
+            }
         }
 
         internal static GameObject GetPrefab(string path)
@@ -589,6 +604,7 @@ namespace UnityEngine
             pendingScene = null;
             pendingSceneOperation = null;
             activeScene = string.Empty;
+            runStarted = false;
             deferDepth = 0;
             Time.time = 0f;
         }

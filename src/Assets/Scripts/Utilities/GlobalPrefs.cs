@@ -36,7 +36,6 @@ public static class GlobalPrefs
 
     #endregion
 
-    private static string firstLaunchCheckedForPath = null;
     private static bool firstLaunch = false;
 
     #region Tutorial, maps and language
@@ -70,22 +69,22 @@ public static class GlobalPrefs
     }
 
     /// <summary>
-    /// True during the first run of the game on this device (read once per run).
+    /// True during the first run of the game on this device.
     /// </summary>
     public static bool IsFirstLaunch
     {
         get
         {
-            string dataPath = Application.persistentDataPath;
-            if (firstLaunchCheckedForPath != dataPath)
-            {
-                firstLaunchCheckedForPath = dataPath;
-                firstLaunch = !getBool(launchedBeforeKey, false);
-                setBool(launchedBeforeKey, true);
-            }
-
             return firstLaunch;
         }
+    }
+
+    // Every run is recorded as it starts, whether or not it reads IsFirstLaunch.
+    [RuntimeInitializeOnLoadMethod]
+    private static void recordLaunch()
+    {
+        firstLaunch = !getBool(launchedBeforeKey, false);
+        setBool(launchedBeforeKey, true);
     }
 
     #endregion
