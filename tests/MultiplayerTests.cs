@@ -71,6 +71,9 @@ namespace Tests
         {
             using var world = new World();
             world.Click("Online Game Button");
+            world.Key(KeyCode.Return);
+            world.Click(Login + "Username Input");
+            Assert.True(world.Get<InputField>(Login + "Username Input").isFocused);
             world.Type(Login + "Username Input", "alice");
             world.Key(KeyCode.Tab);
             Assert.True(world.Get<InputField>(Login + "Password Input").isFocused);
@@ -110,6 +113,9 @@ namespace Tests
             Assert.True(SessionManager.Instance.StartSession("frank", "pw", false));
             Driver.RunSeconds(0.5f);
             string room = CreateRoom();
+            LoadBalancingClient gina = OtherPlayer("gina", room);
+            OtherPlayer("ida", room);
+            Assert.Equal(0, Helper.GetLocalPlayerInGameId());
 
             PhotonServer.Disconnect("frank");
             Assert.False(Helper.IsConnected);
@@ -118,7 +124,8 @@ namespace Tests
             Assert.True(SessionManager.Instance.RenewSession(true));
             Driver.RunSeconds(0.5f);
             Assert.True(renewed);
-            Assert.Contains(OtherPlayer("gina", room).CurrentRoom.Players.Values, p => p.UserId == "frank");
+            Assert.Equal(0, Helper.GetLocalPlayerInGameId());
+            Assert.Equal(new[] { "frank", "gina", "ida" }, gina.CurrentRoom.Players.OrderBy(p => p.Key).Select(p => p.Value.UserId));
         }
 
         [Fact]
@@ -208,10 +215,12 @@ namespace Tests
             Assert.Equal(0f, world.Get<RectTransform>(Chat).anchoredPosition.y);
             world.Type(Chat + "Message Input", "hi pete");
             world.Key(KeyCode.Return);
+            world.Type(Chat + "Message Input", "are you there?");
+            world.Key(KeyCode.Return);
             world.Click(Chat + "Chat Toggle");
             pete.PublishMessage(room, "hello?");
             Driver.RunSeconds(0.5f);
-            Assert.Equal(new[] { "pete: hello before", "olga: hi pete", "pete: hello?" }, Messages("Room"));
+            Assert.Equal(new[] { "pete: hello before", "olga: hi pete", "olga: are you there?", "pete: hello?" }, Messages("Room"));
             Assert.Equal("pete: hello?", world.Get<Text>("New Chat Message PopUp/Message").text);
 
             world.Click(Chat + "Chat Toggle");
@@ -252,7 +261,7 @@ namespace Tests
 
         [Theory]
         [InlineData("Carol", "carol@example.com")]
-        [InlineData(null, null)]
+        [InlineData("Dave", null)]
         public void FacebookLogsInReadsTheProfileSharesAndLogsOut(string firstName, string email)
         {
             Environment.SetEnvironmentVariable("FACEBOOK_FIRST_NAME", firstName);
@@ -267,6 +276,7 @@ namespace Tests
             world.Click(Login + "Facebook Button");
             Assert.Equal(new[] { firstName, email, "logged True" }.Where(e => e != null), events);
             Assert.Equal((firstName, email), (facebook.FirstName, facebook.Email));
+            Assert.Equal(email == null, world.Logs.Contains("User has no email, or not grant email premission to this app."));
             Assert.True(world.Visible("Canvas/Multiplayer Rooms Window"));
 
             Assert.True(facebook.Share("Territory", "Play", "A game", "http://game.example/", "http://game.example/i.png"));

@@ -1,6 +1,7 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity), a sign-in service that is not rebuilt here: init,
 // log in and out with a generated access token, the Graph API's "/me?fields=…" answered from a stand-in profile
-// that settings give (FACEBOOK_FIRST_NAME, FACEBOOK_EMAIL; none given: no first name, no e-mail), and FeedShare.
+// that settings give (FACEBOOK_FIRST_NAME, by default the user's name on this machine, as every profile has a first
+// name; FACEBOOK_EMAIL, by default none), and FeedShare.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -84,7 +85,7 @@ namespace Facebook.Unity
             callback?.Invoke(result);
         }
 
-        /// <summary>Answers "/me?fields=a,b" from the stand-in profile; a field the profile lacks is an error.</summary>
+        /// <summary>Answers "/me?fields=a,b" from the stand-in profile; a field the profile lacks is left out.</summary>
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
         {
             var result = new Result();
@@ -97,7 +98,7 @@ namespace Facebook.Unity
                 var profile = new Dictionary<string, string>
                 {
                     { "id", AccessToken.CurrentAccessToken.TokenString },
-                    { "first_name", Environment.GetEnvironmentVariable("FACEBOOK_FIRST_NAME") },
+                    { "first_name", Environment.GetEnvironmentVariable("FACEBOOK_FIRST_NAME") ?? Environment.UserName },
                     { "email", Environment.GetEnvironmentVariable("FACEBOOK_EMAIL") }
                 };
                 int fieldsAt = query.IndexOf("fields=", StringComparison.Ordinal);
@@ -107,10 +108,6 @@ namespace Facebook.Unity
                     if (profile.TryGetValue(field, out string value) && !string.IsNullOrEmpty(value))
                     {
                         result.ResultDictionary[field] = value;
-                    }
-                    else
-                    {
-                        result.Error = "The profile has no field " + field + ".";
                     }
                 }
             }

@@ -112,12 +112,10 @@ namespace ExitGames.Client.Photon.LoadBalancing
             {
                 return "Game does not exist.";
             }
-            if (client.CurrentRoom != room && room.MaxPlayers > 0 && room.PlayerCount >= room.MaxPlayers)
-            {
-                return "Game full.";
-            }
             Leave(client);
-            var player = new Player { ActorNumber = ++room.lastActorNumber, UserId = client.UserId, NickName = client.NickName };
+            // A user who comes back gets his place again: the player he was, with the same actor number.
+            Player player = room.Players.Values.FirstOrDefault(p => p.UserId == client.UserId) ?? new Player { ActorNumber = ++room.lastActorNumber, UserId = client.UserId };
+            player.NickName = client.NickName;
             room.Players[player.ActorNumber] = player;
             room.PlayerCount = room.Players.Count;
             client.CurrentRoom = room;
@@ -125,15 +123,11 @@ namespace ExitGames.Client.Photon.LoadBalancing
             return null;
         }
 
+        // A player who leaves stays in the room, inactive, as the real service keeps him for his return.
         private static void Leave(LoadBalancingClient client)
         {
-            if (client.CurrentRoom != null)
-            {
-                client.CurrentRoom.Players.Remove(client.LocalPlayer.ActorNumber);
-                client.CurrentRoom.PlayerCount = client.CurrentRoom.Players.Count;
-                client.CurrentRoom = null;
-                client.LocalPlayer = null;
-            }
+            client.CurrentRoom = null;
+            client.LocalPlayer = null;
         }
 
         internal static string WebRpc(LoadBalancingClient client, string uriPath, object parameters)

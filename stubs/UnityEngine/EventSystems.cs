@@ -352,10 +352,7 @@ namespace UnityEngine.EventSystems
             {
                 EventSystem.current.SetSelectedGameObject(go);
             }
-            else
-            {
-                field.OnSelect(new BaseEventData(null));
-            }
+            field.OnPointerClick(new PointerEventData(EventSystem.current));
             field.TypeText(text);
             Engine.RunFrame();
             return true;

@@ -148,7 +148,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class InputField : Selectable, IUpdateSelectedHandler
+    public class InputField : Selectable, IUpdateSelectedHandler, IPointerClickHandler
     {
         public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
 
@@ -199,6 +199,12 @@ namespace UnityEngine.UI
         public override void OnSelect(BaseEventData eventData)
         {
             base.OnSelect(eventData);
+            focused = IsInteractable();
+        }
+
+        // A click on the field starts an edit, also when the field is still selected after the last one ended.
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
             focused = IsInteractable();
         }
 
