@@ -4,7 +4,6 @@
 // name; FACEBOOK_EMAIL, by default none), and FeedShare.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace Facebook.Unity
 {
@@ -45,28 +44,17 @@ namespace Facebook.Unity
 
     public static class FB
     {
-        public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
 
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
         {
-            IsInitialized = true;
             onInitComplete?.Invoke();
         }
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {
-            var result = new Result();
-            if (!IsInitialized)
-            {
-                result.Error = "Facebook is not initialized.";
-            }
-            else
-            {
-                AccessToken.CurrentAccessToken = new AccessToken { TokenString = "fb-" + Guid.NewGuid().ToString("N") };
-                result.ResultDictionary["access_token"] = AccessToken.CurrentAccessToken.TokenString;
-            }
-            callback?.Invoke(result);
+            AccessToken.CurrentAccessToken = new AccessToken { TokenString = "fb-" + Guid.NewGuid().ToString("N") };
+            callback?.Invoke(new Result());
         }
 
         public static void LogOut()
@@ -79,7 +67,6 @@ namespace Facebook.Unity
             var result = new Result { Error = IsLoggedIn ? null : "The user is not logged in." };
             if (result.Error == null)
             {
-                result.ResultDictionary["id"] = Guid.NewGuid().ToString("N");
                 UnityEngine.Debug.Log("Facebook feed share: " + link);
             }
             callback?.Invoke(result);
@@ -97,13 +84,10 @@ namespace Facebook.Unity
             {
                 var profile = new Dictionary<string, string>
                 {
-                    { "id", AccessToken.CurrentAccessToken.TokenString },
                     { "first_name", Environment.GetEnvironmentVariable("FACEBOOK_FIRST_NAME") ?? Environment.UserName },
                     { "email", Environment.GetEnvironmentVariable("FACEBOOK_EMAIL") }
                 };
-                int fieldsAt = query.IndexOf("fields=", StringComparison.Ordinal);
-                string[] fields = fieldsAt < 0 ? new[] { "id" } : query.Substring(fieldsAt + 7).Split(',');
-                foreach (string field in fields)
+                foreach (string field in query.Substring(query.IndexOf("fields=", StringComparison.Ordinal) + 7).Split(','))
                 {
                     if (profile.TryGetValue(field, out string value) && !string.IsNullOrEmpty(value))
                     {

@@ -144,10 +144,6 @@ namespace ExitGames.Client.Photon.Chat
 
         public bool Connect(string userId)
         {
-            if (string.IsNullOrEmpty(userId))
-            {
-                return false;
-            }
             Disconnect();
             UserId = userId;
             PhotonServer.chatClients.Add(this);

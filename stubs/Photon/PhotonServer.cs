@@ -96,10 +96,6 @@ namespace ExitGames.Client.Photon.LoadBalancing
         internal static string CreateRoom(LoadBalancingClient client, string roomName, RoomOptions options)
         {
             roomName = roomName ?? Guid.NewGuid().ToString("N");
-            if (rooms.ContainsKey(roomName))
-            {
-                return "A game with the name " + roomName + " already exists.";
-            }
             var room = new Room { Name = roomName, MaxPlayers = options.MaxPlayers };
             Merge(room.CustomProperties, options.CustomRoomProperties ?? new Hashtable());
             rooms[roomName] = room;

@@ -25,20 +25,15 @@ namespace PlayFab
 
     public static class PlayFabAndroidPlugin
     {
-        public static bool RoutesToNotificationArea { get; private set; }
-
         public static void Init(string senderId)
         {
             PlayFabGoogleCloudMessaging._RegistrationReadyCallback?.Invoke(!string.IsNullOrEmpty(senderId));
         }
 
-        public static void UpdateRouting(bool routeToNotificationArea)
-        {
-            RoutesToNotificationArea = routeToNotificationArea;
-        }
+        public static void UpdateRouting(bool routeToNotificationArea) { }
     }
 
-    public enum PlayFabErrorCode { Success, InvalidParams, AccountNotFound, InvalidPushNotificationToken }
+    public enum PlayFabErrorCode { InvalidPushNotificationToken }
 
     public class PlayFabError
     {
@@ -55,18 +50,8 @@ namespace PlayFab
 
         public static void LoginWithCustomID(LoginWithCustomIDRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
-            if (string.IsNullOrEmpty(request.CustomId))
-            {
-                errorCallback?.Invoke(new PlayFabError { Error = PlayFabErrorCode.InvalidParams, ErrorMessage = "CustomId is required." });
-                return;
-            }
             if (!accounts.TryGetValue(request.CustomId, out string playFabId))
             {
-                if (!request.CreateAccount)
-                {
-                    errorCallback?.Invoke(new PlayFabError { Error = PlayFabErrorCode.AccountNotFound, ErrorMessage = "User not found." });
-                    return;
-                }
                 playFabId = Guid.NewGuid().ToString("N").Substring(0, 16).ToUpperInvariant();
                 accounts[request.CustomId] = playFabId;
             }

@@ -8,8 +8,8 @@ using System.Linq;
 namespace UnityEngine.Purchasing
 {
     public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+    public enum InitializationFailureReason { }
+    public enum PurchaseFailureReason { PaymentDeclined }
     public enum PurchaseProcessingResult { Complete, Pending }
 
     public interface IPurchasingModule { }
@@ -44,7 +44,6 @@ namespace UnityEngine.Purchasing
     {
         public string id { get; internal set; }
         public string storeSpecificId { get; internal set; }
-        public ProductType type { get; internal set; }
     }
 
     public class ProductMetadata
@@ -66,7 +65,6 @@ namespace UnityEngine.Purchasing
     public class ProductCollection
     {
         internal readonly List<Product> list = new List<Product>();
-        public Product[] all { get { return list.ToArray(); } }
         public Product WithID(string id) { return list.FirstOrDefault(p => p.definition.id == id); }
     }
 
@@ -91,7 +89,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            products.Add(new ProductDefinition { id = id, storeSpecificId = id, type = type });
+            products.Add(new ProductDefinition { id = id, storeSpecificId = id });
             return this;
         }
     }
@@ -122,10 +120,9 @@ namespace UnityEngine.Purchasing
         /// <summary>For a test's own call only: the next purchase is paid.</summary>
         public static void PayNextPurchase() { payNext = true; }
 
-        internal class Store : IStoreController, IExtensionProvider, IAppleExtensions
+        internal class Store : IStoreController, IExtensionProvider
         {
             private readonly IStoreListener listener;
-            private readonly List<Product> paid = new List<Product>();
             internal readonly ProductCollection collection = new ProductCollection();
 
             internal Store(IStoreListener listener) { this.listener = listener; }
@@ -140,29 +137,15 @@ namespace UnityEngine.Purchasing
                     return;
                 }
                 payNext = false;
-                paid.Add(product);
                 product.receipt = "{\"Store\":\"StandIn\",\"TransactionID\":\"" + Guid.NewGuid().ToString("N") + "\"}";
                 listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
             }
 
-            // Apple's extensions exist only on Apple platforms.
+            // Apple's extensions exist only on Apple platforms, which the game never runs on here.
             public T GetExtension<T>() where T : IStoreExtension
             {
-                bool apple = Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.OSXPlayer || Application.platform == RuntimePlatform.tvOS;
-                return apple && this is T extension ? extension : default(T);
+                return default(T);
             }
-
-            // Restoring hands the purchases paid in this store back to the game.
-            public void RestoreTransactions(Action<bool> callback)
-            {
-                foreach (Product product in paid.ToList())
-                {
-                    listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
-                }
-                callback(true);
-            }
-
-            public void RegisterPurchaseDeferredListener(Action<Product> callback) { }
         }
     }
 }
@@ -171,14 +154,11 @@ namespace UnityEngine.Analytics
 {
     public enum AnalyticsResult { Ok }
 
-    /// <summary>Stand-in for Unity Analytics: transactions are recorded in memory and logged.</summary>
+    /// <summary>Stand-in for Unity Analytics: transactions are logged.</summary>
     public static class Analytics
     {
-        public static readonly List<string> Transactions = new List<string>();
-
         public static AnalyticsResult Transaction(string productId, decimal amount, string currency, string receiptPurchaseData, string signature, bool usingIAPService = false)
         {
-            Transactions.Add(productId);
             Debug.Log(string.Format("Analytics transaction: {0} {1} {2}", productId, amount, currency));
             return AnalyticsResult.Ok;
         }
