@@ -9,10 +9,13 @@ namespace Host
     {
         private const string messagePrefabPath = "Chat/Chat Message";
 
-        public static ChatPanel Build(GameObject canvas)
+        public static void Register()
         {
             Driver.RegisterPrefab(messagePrefabPath, BuildMessage);
+        }
 
+        public static ChatPanel Build(GameObject canvas)
+        {
             // Pivot at the top: at 0 the panel hangs down from the top edge, at its height it is above the screen.
             GameObject anchor = Ui.Node(canvas, "Chat", 0f, 0f, 0f, Screen.height / 2f);
             GameObject go = Ui.Node(anchor, "Chat Panel", 600f, 500f);

@@ -56,10 +56,7 @@ namespace Host
             Ui.Set(mainMenu, "achievementsWindow", achievements);
             Ui.Set(mainMenu, "creditsWindow", credits);
             Ui.Set(mainMenu, "multiplayerSavedRoomsWindow", rooms);
-            if (login != null)
-            {
-                Ui.Set(mainMenu, "multiplayerLoginWindow", login);
-            }
+            Ui.Set(mainMenu, "multiplayerLoginWindow", login);
 
             GameObject mapsList = Ui.Node(maps.gameObject, "Maps List", Screen.width, 400f);
             Ui.Set(maps, "mapsPicker", mapsList.AddComponent<HorizontalPicker>());
@@ -69,10 +66,7 @@ namespace Host
             Ui.Set(maps, "confirmButton", Ui.Button(maps.gameObject, "Confirm Button", "Choose map", 200f, 50f, 0f, -315f));
             Ui.Set(maps, "restoreInAppsButton", Ui.Button(maps.gameObject, "Restore Purchases Button", "Restore purchases", 200f, 50f, 360f, 320f));
             Ui.Set(maps, "playersWindow", players);
-            if (newRoom != null)
-            {
-                Ui.Set(maps, "multiplayerNewRoomSettings", newRoom);
-            }
+            Ui.Set(maps, "multiplayerNewRoomSettings", newRoom);
             foreach (MainMenuWindowTemplate window in new MainMenuWindowTemplate[] { mainMenu, maps })
             {
                 Ui.Set(window, "settingsButton", Ui.Button(window.gameObject, "Settings Button", "Settings", 160f, 50f, 540f, 320f));
@@ -89,18 +83,21 @@ namespace Host
             Tooltips.Build(canvas);
         }
 
-        // A full-screen window (its CanvasGroup comes with it) with a title and a Back button; only the main menu, without
-        // one, starts shown.
-        private static T Window<T>(GameObject canvas, string name, string title, bool withBack = true) where T : MainMenuWindowTemplate
+        // A full-screen window (its CanvasGroup comes with it) with a title (none: the window sets it) and a Back button;
+        // only the main menu, without one, starts shown. A hidden window starts at the alpha given.
+        internal static T Window<T>(GameObject canvas, string name, string title, bool withBack = true, float alpha = 0f) where T : MainMenuWindowTemplate
         {
             GameObject go = Ui.Node(canvas, name, Screen.width, Screen.height);
             T window = go.AddComponent<T>();
-            Ui.Text(go, "Title", title, 600f, 60f, 0f, 320f);
+            if (title != null)
+            {
+                Ui.Text(go, "Title", title, 600f, 60f, 0f, 320f);
+            }
             if (withBack)
             {
                 Ui.Set(window, "backButton", Ui.Button(go, "Back Button", "Back", 160f, 50f, -540f, 320f));
             }
-            go.GetComponent<CanvasGroup>().alpha = withBack ? 0f : 1f;
+            go.GetComponent<CanvasGroup>().alpha = withBack ? alpha : 1f;
             go.SetActive(!withBack);
             return window;
         }

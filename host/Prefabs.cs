@@ -8,6 +8,7 @@ namespace Host
             BoardPrefabs.Register();
             PiecePrefabs.Register();
             MenuPrefabs.Register();
+            ChatPanelBuilder.Register();
         }
     }
 }
