@@ -23,8 +23,6 @@ namespace Host
             MainMenu mainMenu = Window<MainMenu>(canvas, "Main Menu", "Territory", false);
             MapsWindow maps = Window<MapsWindow>(canvas, "Maps Window", "Choose map");
             MainMenuWindowTemplate players = Window<MainMenuWindowTemplate>(canvas, "Players Window", "Players");
-            Ui.Input<QuanovoInputField>(players.gameObject, "Name Input", "Your name");
-            Ui.Set(players, "confirmButton", Ui.Button(players.gameObject, "Confirm Button", "Play", 200f, 50f, 0f, -310f));
             MainMenuWindowTemplate help = Window<MainMenuWindowTemplate>(canvas, "Help Window", "Help");
             ScrollRect helpScroll = Scroll(help.gameObject, 400f);
             helpScroll.gameObject.AddComponent<ScrollClampedWhenFit>();

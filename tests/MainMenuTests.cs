@@ -274,21 +274,20 @@ namespace Tests
         public void EscapeClosesThePopUpFirstThenLeavesTheInputFieldThenGoesBack()
         {
             using var world = new World();
-            OpenMaps(world);
-            world.Click("Canvas/Maps Window/Confirm Button");
-            world.Type("Canvas/Players Window/Name Input", "Ann");
+            world.Click("Canvas/Main Menu/Online Game Button");
+            world.Type("Canvas/Multiplayer Login Window/Username Input", "Ann");
             PopUpWindowWithMessage.Instance.Show("A notice");
             Driver.RunFrame();
 
             world.Key(KeyCode.Escape);
             Assert.False(PopUpWindowWithMessage.Instance.IsVisbile);
-            Assert.Equal(world.Find("Canvas/Players Window/Name Input"), UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
+            Assert.Equal(world.Find("Canvas/Multiplayer Login Window/Username Input"), UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
             world.Key(KeyCode.Escape);
             Assert.Null(UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
-            Assert.True(world.Visible("Canvas/Players Window"));
+            Assert.True(world.Visible("Canvas/Multiplayer Login Window"));
             world.Key(KeyCode.Escape);
-            Assert.False(world.Visible("Canvas/Players Window"));
-            Assert.True(world.Visible("Canvas/Maps Window"));
+            Assert.False(world.Visible("Canvas/Multiplayer Login Window"));
+            Assert.True(world.Visible("Canvas/Main Menu"));
         }
     }
 }
