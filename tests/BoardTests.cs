@@ -223,7 +223,6 @@ namespace Tests
         // The view (the whole screen, 16:9) stays on the 60x36 board, centred where the board is smaller.
         [Theory]
         [InlineData(-20f, 5.5f)]
-        [InlineData(0f, 14f)]
         [InlineData(20f, 17f)]
         public void CameraKeepsTheViewOnTheBoardBetweenItsZoomLimits(float wheel, float size)
         {

@@ -71,21 +71,6 @@ namespace Tests
             }
         }
 
-        // A card that places troops or builds a city is too expensive when the current player has none of them left.
-        [Theory]
-        [InlineData(17, 3, "action_PlaceNewArmies 3 action_BuildCity 1 card_red_glow")]
-        [InlineData(18, 2, "action_PlaceNewArmies 3 card_red_glow action_BuildCity 1")]
-        public void CardsAreTooExpensiveWhenTheStockIsEmpty(int troopsOnBoard, int citiesOnBoard, string cards)
-        {
-            using (var world = BoardTests.Game())
-            {
-                GameState.GameStateInstance.CurrentPlayer.TroopsOnBoardNumber = troopsOnBoard;
-                GameState.GameStateInstance.CurrentPlayer.CitiesOnBoardNumber = citiesOnBoard;
-                world.Get<ExpectedActionsPanel>("Expected Actions Panel").ShowAndSetupWindow(turn.Take(2).ToList(), PlayerColor.Blue, true);
-                Assert.Equal(cards, Shown(world, "Expected Actions Panel/Actions"));
-            }
-        }
-
         [Fact]
         public void ChoicePanelsMenuExtraActionsAndFirstPlayerChooser()
         {

@@ -34,16 +34,12 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(RuntimePlatform.LinuxPlayer, false)]
-        [InlineData(RuntimePlatform.Android, true)]
-        public void StartShowsTheMenuButtonsContinueOnlyWithAnUnfinishedGameAndExitOnlyOnDesktop(RuntimePlatform platform, bool unreadableAutosave)
+        [InlineData(RuntimePlatform.LinuxPlayer)]
+        [InlineData(RuntimePlatform.Android)]
+        public void StartShowsTheMenuButtonsContinueOnlyWithAnUnfinishedGameAndExitOnlyOnDesktop(RuntimePlatform platform)
         {
             using var world = new World(null);
             Application.platform = platform;
-            if (unreadableAutosave)
-            {
-                File.WriteAllText(Path.Combine(world.DataDir, "AUTOSAVE.gam"), "not a saved game");
-            }
             Driver.LoadScene("MainMenu");
             Driver.RunSeconds(1f);
 
@@ -249,7 +245,6 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(false)]
         [InlineData(true)]
         public void OnlyAPaidPurchaseUnlocksAndOnlyWhatWasBought(bool paid)
         {

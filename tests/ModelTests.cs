@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Host;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -34,15 +33,11 @@ namespace Tests
             return new MoveInfo { ActionInfo = new ActionInfo { ActionType = type, Amount = amount }, ActionData = new ActionData { SourceRegionId = source, TargetRegionId = target } };
         }
 
-        // The GamePlay scene with the results, tutorial and achievements (built here until the scene builds them).
+        // The GamePlay scene with the results, tutorial and achievements.
         private static World GamePlay(World world = null)
         {
             world = world ?? new World(null);
             Driver.LoadScene("GamePlay");
-            if (UnityEngine.Object.FindObjectOfType<EndGamePanel>() == null)
-            {
-                GameResultsBuilder.Build(Ui.Canvas("Canvas"), new GameObject("GamePlay"));
-            }
             return world;
         }
 

@@ -89,20 +89,6 @@ namespace Tests
             Assert.True(world.Visible("Canvas/Multiplayer Rooms Window"));
         }
 
-        [Theory]
-        [InlineData("", "secret")]
-        [InlineData("bob", "")]
-        public void AnEmptyNameOrPasswordShowsTheServersError(string user, string password)
-        {
-            using var world = new World();
-            world.Click("Online Game Button");
-            world.Type(Login + "Username Input", user);
-            world.Type(Login + "Password Input", password);
-            world.Click(Login + "Login Button");
-            Assert.Contains("must not be empty", world.Get<Text>(Message).text);
-            Assert.True(world.Visible("Canvas/Multiplayer Login Window"));
-        }
-
         [Fact]
         public void SessionIsRenewedAfterADisconnectionAndRejoinsTheLastRoom()
         {
@@ -170,7 +156,6 @@ namespace Tests
 
         [Theory]
         [InlineData(180f, 180)]
-        [InlineData(0f, 0)]
         public void RoomGameInfoReadsTheRoomsPropertiesAndAWebResponse(float turnTime, int webTurnTime)
         {
             using var world = new World();

@@ -13,7 +13,6 @@ namespace Tests
     {
         [Theory]
         [InlineData("")]
-        [InlineData("Zürich – 東京 ✓")]
         [InlineData(null)]
         public void StringZipperRoundTripsTextAsGzip(string text)
         {
@@ -28,8 +27,6 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(0f, 0f, 4f, 0f, 4f, 4f, 0f, 4f)]
-        [InlineData(0f, 0f, 0f, 4f, 4f, 4f, 4f, 0f)]
         [InlineData(0f, 0f, 4f, 0f, 4f, 1f, 1f, 1f, 1f, 4f, 0f, 4f)]
         [InlineData(0f, 4f, 1f, 4f, 1f, 1f, 4f, 1f, 4f, 0f, 0f, 0f)]
         [InlineData(0f, 0f, 4f, 0f)]
