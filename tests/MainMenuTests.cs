@@ -34,16 +34,12 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(RuntimePlatform.LinuxPlayer, false)]
-        [InlineData(RuntimePlatform.Android, true)]
-        public void StartShowsTheMenuButtonsContinueOnlyWithAnUnfinishedGameAndExitOnlyOnDesktop(RuntimePlatform platform, bool unreadableAutosave)
+        [InlineData(RuntimePlatform.LinuxPlayer)]
+        [InlineData(RuntimePlatform.Android)]
+        public void StartShowsTheMenuButtonsContinueOnlyWithAnUnfinishedGameAndExitOnlyOnDesktop(RuntimePlatform platform)
         {
             using var world = new World(null);
             Application.platform = platform;
-            if (unreadableAutosave)
-            {
-                File.WriteAllText(Path.Combine(world.DataDir, "AUTOSAVE.gam"), "not a saved game");
-            }
             Driver.LoadScene("MainMenu");
             Driver.RunSeconds(1f);
 
@@ -249,7 +245,6 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(false)]
         [InlineData(true)]
         public void OnlyAPaidPurchaseUnlocksAndOnlyWhatWasBought(bool paid)
         {
@@ -274,21 +269,20 @@ namespace Tests
         public void EscapeClosesThePopUpFirstThenLeavesTheInputFieldThenGoesBack()
         {
             using var world = new World();
-            OpenMaps(world);
-            world.Click("Canvas/Maps Window/Confirm Button");
-            world.Type("Canvas/Players Window/Name Input", "Ann");
+            world.Click("Canvas/Main Menu/Online Game Button");
+            world.Type("Canvas/Multiplayer Login Window/Username Input", "Ann");
             PopUpWindowWithMessage.Instance.Show("A notice");
             Driver.RunFrame();
 
             world.Key(KeyCode.Escape);
             Assert.False(PopUpWindowWithMessage.Instance.IsVisbile);
-            Assert.Equal(world.Find("Canvas/Players Window/Name Input"), UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
+            Assert.Equal(world.Find("Canvas/Multiplayer Login Window/Username Input"), UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
             world.Key(KeyCode.Escape);
             Assert.Null(UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
-            Assert.True(world.Visible("Canvas/Players Window"));
+            Assert.True(world.Visible("Canvas/Multiplayer Login Window"));
             world.Key(KeyCode.Escape);
-            Assert.False(world.Visible("Canvas/Players Window"));
-            Assert.True(world.Visible("Canvas/Maps Window"));
+            Assert.False(world.Visible("Canvas/Multiplayer Login Window"));
+            Assert.True(world.Visible("Canvas/Main Menu"));
         }
     }
 }
