@@ -82,8 +82,8 @@ namespace Host
         }
 
         // A full-screen window (its CanvasGroup comes with it) with a title (none: the window sets it) and a Back button;
-        // only the main menu, without one, starts shown. A hidden window starts at the alpha given.
-        internal static T Window<T>(GameObject canvas, string name, string title, bool withBack = true, float alpha = 0f) where T : MainMenuWindowTemplate
+        // only the main menu, without one, starts shown.
+        internal static T Window<T>(GameObject canvas, string name, string title, bool withBack = true) where T : MainMenuWindowTemplate
         {
             GameObject go = Ui.Node(canvas, name, Screen.width, Screen.height);
             T window = go.AddComponent<T>();
@@ -95,7 +95,7 @@ namespace Host
             {
                 Ui.Set(window, "backButton", Ui.Button(go, "Back Button", "Back", 160f, 50f, -540f, 320f));
             }
-            go.GetComponent<CanvasGroup>().alpha = withBack ? alpha : 1f;
+            go.GetComponent<CanvasGroup>().alpha = withBack ? 0f : 1f;
             go.SetActive(!withBack);
             return window;
         }

@@ -9,7 +9,7 @@ namespace Host
         /// <summary>The log-in window (with its sign-up and password reset windows); savedGamesWindow is where it goes after log-in by default.</summary>
         public static MultiplayerLoginWindow BuildLogin(GameObject parent, MainMenuWindowTemplate savedGamesWindow)
         {
-            MultiplayerLoginWindow login = MainMenuScene.Window<MultiplayerLoginWindow>(parent, "Multiplayer Login Window", "Online game", alpha: 1f);
+            MultiplayerLoginWindow login = MainMenuScene.Window<MultiplayerLoginWindow>(parent, "Multiplayer Login Window", "Online game");
             GameObject go = login.gameObject;
             QuanovoInputField username = Ui.Input<QuanovoInputField>(go, "Username Input", "User name", 400f, 50f, 0f, 160f);
             QuanovoInputField password = Ui.Input<QuanovoInputField>(go, "Password Input", "Password", 400f, 50f, 0f, 90f);
@@ -22,8 +22,8 @@ namespace Host
             Ui.Set(login, "informMeAboutNewsToggle", Ui.Toggle(go, "News Toggle", "Inform me about news", false, 300f, 40f, 170f, -120f));
             Ui.Set(login, "resetPasswordButton", Ui.Button(go, "Reset Password Button", "Forgot password?", 250f, 50f, -170f, -190f));
             Ui.Set(login, "signUpButton", Ui.Button(go, "Sign Up Button", "Sign up", 250f, 50f, 170f, -190f));
-            Ui.Set(login, "passwordResetWindow", MainMenuScene.Window<MainMenuWindowTemplate>(parent, "Password Reset Window", "Reset password", alpha: 1f));
-            Ui.Set(login, "signUpWindow", MainMenuScene.Window<MainMenuWindowTemplate>(parent, "Sign Up Window", "Sign up", alpha: 1f));
+            Ui.Set(login, "passwordResetWindow", MainMenuScene.Window<MainMenuWindowTemplate>(parent, "Password Reset Window", "Reset password"));
+            Ui.Set(login, "signUpWindow", MainMenuScene.Window<MainMenuWindowTemplate>(parent, "Sign Up Window", "Sign up"));
             Ui.Set(login, "savedGamesWindow", savedGamesWindow);
             return login;
         }
@@ -31,9 +31,9 @@ namespace Host
         /// <summary>The new room settings window (with its room window).</summary>
         public static MultiplayerNewRoomSettingsWindow BuildNewRoom(GameObject parent)
         {
-            MultiplayerNewRoomSettingsWindow window = MainMenuScene.Window<MultiplayerNewRoomSettingsWindow>(parent, "Multiplayer New Room Window", null, alpha: 1f);
+            MultiplayerNewRoomSettingsWindow window = MainMenuScene.Window<MultiplayerNewRoomSettingsWindow>(parent, "Multiplayer New Room Window", null);
             GameObject go = window.gameObject;
-            Ui.Set(window, "roomWindow", MainMenuScene.Window<MainMenuWindowTemplate>(parent, "Multiplayer Room Window", "Room", alpha: 1f));
+            Ui.Set(window, "roomWindow", MainMenuScene.Window<MainMenuWindowTemplate>(parent, "Multiplayer Room Window", "Room"));
             Ui.Set(window, "windowTitleLabel", Ui.Text(go, "Title", string.Empty, 600f, 60f, 0f, 320f));
             Ui.Set(window, "mapIcon", Ui.Image(go, "Map Icon", 300f, 200f, -350f, 130f));
             string[] rules = { "goodTokensIcon", "Good Tokens Icon", "threeGamesSetIcon", "Three Games Set Icon", "mountainsIcon", "Mountains Icon" };
