@@ -15,7 +15,6 @@ public static class GlobalPrefs
     private const string lastSavedGameWasOnlineKey = "LastSavedGameWasOnline";
     private const string productBoughtKeyPrefix = "ProductBought_";
     private const string lastGlobalChatMessageTimestampKey = "LastGlobalChatMessageTimestamp";
-    private const string humanPlayerNameKey = "HumanPlayerName";
     private const string humanPlayerColorKey = "HumanPlayerColor";
     private const string userLoggedAtLeastOnceKey = "UserLoggedAtLeastOnce";
     private const string autoLoginKey = "AutoLogin";
@@ -31,8 +30,6 @@ public static class GlobalPrefs
     private const string wonGamesByTiebreakKey = "WonGamesByTiebreakCounter";
     private const string totalVPsKey = "TotalVPsCounter";
     private const string achievementUnlockedKeyPrefix = "AchievementUnlocked_";
-
-    private const string defaultHumanPlayerName = "Player";
 
     #endregion
 
@@ -62,9 +59,7 @@ public static class GlobalPrefs
     {
         get
         {
-            int value = PlayerPrefs.GetInt(languageKey, (int)Language.English);
-
-            return System.Enum.IsDefined(typeof(Language), value) ? (Language)value : Language.English;
+            return (Language)PlayerPrefs.GetInt(languageKey, (int)Language.English);
         }
     }
 
@@ -110,15 +105,12 @@ public static class GlobalPrefs
 
     public static bool IsProductBought(string id)
     {
-        return !string.IsNullOrEmpty(id) && getBool(productBoughtKeyPrefix + id, false);
+        return getBool(productBoughtKeyPrefix + id, false);
     }
 
     public static void SetProductAsBought(string id)
     {
-        if (!string.IsNullOrEmpty(id))
-        {
-            setBool(productBoughtKeyPrefix + id, true);
-        }
+        setBool(productBoughtKeyPrefix + id, true);
     }
 
     #endregion
@@ -132,10 +124,7 @@ public static class GlobalPrefs
     {
         get
         {
-            long value;
-            string text = PlayerPrefs.GetString(lastGlobalChatMessageTimestampKey, "0");
-
-            return long.TryParse(text, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out value) ? value : 0L;
+            return long.Parse(PlayerPrefs.GetString(lastGlobalChatMessageTimestampKey, "0"), System.Globalization.CultureInfo.InvariantCulture);
         }
         set
         {
@@ -150,26 +139,16 @@ public static class GlobalPrefs
     public static PlayerSetupData GetHumanPlayerPreferredData()
     {
         PlayerSetupData playerData = new PlayerSetupData();
-        playerData.Name = PlayerPrefs.GetString(humanPlayerNameKey, defaultHumanPlayerName);
         playerData.PlayerType = PlayerType.Human;
 
-        int color = PlayerPrefs.GetInt(humanPlayerColorKey, (int)PlayerColor.Blue);
-        if (color <= (int)PlayerColor.NoColor || !System.Enum.IsDefined(typeof(PlayerColor), color))
-        {
-            color = (int)PlayerColor.Blue;
-        }
-        playerData.PlayerColor = (PlayerColor)color;
+        playerData.PlayerColor = (PlayerColor)PlayerPrefs.GetInt(humanPlayerColorKey, (int)PlayerColor.Blue);
 
         return playerData;
     }
 
     public static void SetHumanPlayerPreferredData(PlayerSetupData playerData)
     {
-        if (playerData != null)
-        {
-            PlayerPrefs.SetString(humanPlayerNameKey, string.IsNullOrEmpty(playerData.Name) ? defaultHumanPlayerName : playerData.Name);
-            PlayerPrefs.SetInt(humanPlayerColorKey, (int)playerData.PlayerColor);
-        }
+        PlayerPrefs.SetInt(humanPlayerColorKey, (int)playerData.PlayerColor);
     }
 
     public static void SetUserAsLogedAtLeastOnce()
@@ -221,7 +200,7 @@ public static class GlobalPrefs
         }
         set
         {
-            PlayerPrefs.SetString(usernameForAutologinKey, value ?? string.Empty);
+            PlayerPrefs.SetString(usernameForAutologinKey, value);
         }
     }
 
@@ -233,7 +212,7 @@ public static class GlobalPrefs
         }
         set
         {
-            PlayerPrefs.SetString(passwordForAutologinKey, value ?? string.Empty);
+            PlayerPrefs.SetString(passwordForAutologinKey, value);
         }
     }
 
@@ -331,15 +310,12 @@ public static class GlobalPrefs
 
     public static bool IsAchievementUnlocked(string id)
     {
-        return !string.IsNullOrEmpty(id) && getBool(achievementUnlockedKeyPrefix + id, false);
+        return getBool(achievementUnlockedKeyPrefix + id, false);
     }
 
     public static void UnlockAchievement(string id)
     {
-        if (!string.IsNullOrEmpty(id))
-        {
-            setBool(achievementUnlockedKeyPrefix + id, true);
-        }
+        setBool(achievementUnlockedKeyPrefix + id, true);
     }
 
     #endregion
@@ -358,10 +334,7 @@ public static class GlobalPrefs
 
     private static void increaseCounter(string key, int amount)
     {
-        if (amount > 0)
-        {
-            PlayerPrefs.SetInt(key, PlayerPrefs.GetInt(key, 0) + amount);
-        }
+        PlayerPrefs.SetInt(key, PlayerPrefs.GetInt(key, 0) + amount);
     }
 
     #endregion
