@@ -10,13 +10,8 @@ public class QuanovoAtlas
 
     public Sprite GetSpriteByName(string spriteName)
     {
-        if (string.IsNullOrEmpty(spriteName))
-        {
-            return null;
-        }
-
         Sprite sprite;
-        if (!sprites.TryGetValue(spriteName, out sprite) || sprite == null)
+        if (!sprites.TryGetValue(spriteName, out sprite))
         {
             sprite = Sprite.Create(Texture2D.whiteTexture, new Rect(0f, 0f, 4f, 4f), Vector2.one * 0.5f);
             sprite.name = spriteName;

@@ -8,9 +8,7 @@ public static class GlobalConsts
 {
     public const int maxNoPlayers = 5;
 
-    private const int firstMapNumber = 1;
     private const int lastFreeMapNumber = 2;
-    private const int lastMapNumber = 7;
 
     private const string mapsDataPath = "Maps";
     private const string mapInAppIdPrefix = "com.quanovo.territory.map";
@@ -94,7 +92,7 @@ public static class GlobalConsts
     /// </summary>
     public static string GetMapInAppID(int mapNumber)
     {
-        if (mapNumber > lastFreeMapNumber && mapNumber <= lastMapNumber)
+        if (mapNumber > lastFreeMapNumber)
         {
             return mapInAppIdPrefix + mapNumber;
         }
@@ -109,7 +107,7 @@ public static class GlobalConsts
 
     public static bool IsMapBought(int mapNumber)
     {
-        if (mapNumber >= firstMapNumber && mapNumber <= lastFreeMapNumber)
+        if (mapNumber <= lastFreeMapNumber)
         {
             return true;
         }

@@ -13,11 +13,6 @@ public static class Localization
 
     public static string Get(string key)
     {
-        if (key == null)
-        {
-            return null;
-        }
-
         string text;
         if (loadTexts().TryGetValue(key, out text))
         {

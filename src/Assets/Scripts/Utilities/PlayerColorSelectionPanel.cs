@@ -36,7 +36,7 @@ public class PlayerColorSelectionPanel : MonoBehaviour
     {
         for (int i = 0; i < colorButtons.Length; i++)
         {
-            colorButtons[i].interactable = i < availableColors.Count && availableColors[i];
+            colorButtons[i].interactable = availableColors[i];
         }
     }
 }

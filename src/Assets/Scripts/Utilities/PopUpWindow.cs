@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
@@ -28,8 +27,6 @@ public class PopUpWindow : MonoBehaviour
     protected UIOnClickEventDetector backgroundClickDetector;
 
     private bool visible = false;
-    private UnityAction confirmButtonAction;
-    private UnityAction cancelButtonAction;
 
     public bool IsVisbile
     {
@@ -41,19 +38,16 @@ public class PopUpWindow : MonoBehaviour
 
     protected virtual void Start()
     {
-        findCanvasGroup();
         applyVisibility();
 
         if (confirmButton != null)
         {
-            confirmButtonAction = () => OnConfirmButtonClicked();
-            confirmButton.onClick.AddListener(confirmButtonAction);
+            confirmButton.onClick.AddListener(() => OnConfirmButtonClicked());
         }
 
         if (cancelButton != null)
         {
-            cancelButtonAction = () => OnCancelButtonClicked();
-            cancelButton.onClick.AddListener(cancelButtonAction);
+            cancelButton.onClick.AddListener(() => OnCancelButtonClicked());
         }
 
         if (backgroundClickDetector != null)
@@ -64,20 +58,6 @@ public class PopUpWindow : MonoBehaviour
 
     protected virtual void OnDestroy()
     {
-        if (confirmButton != null && confirmButtonAction != null)
-        {
-            confirmButton.onClick.RemoveListener(confirmButtonAction);
-        }
-
-        if (cancelButton != null && cancelButtonAction != null)
-        {
-            cancelButton.onClick.RemoveListener(cancelButtonAction);
-        }
-
-        if (backgroundClickDetector != null)
-        {
-            backgroundClickDetector.OnClick -= OnBackgroundClicked;
-        }
     }
 
     public virtual void Close()
@@ -130,30 +110,13 @@ public class PopUpWindow : MonoBehaviour
     private void setVisible(bool visible)
     {
         this.visible = visible;
-        findCanvasGroup();
         applyVisibility();
-    }
-
-    private void findCanvasGroup()
-    {
-        if (popUpCanvasGroup == null)
-        {
-            popUpCanvasGroup = GetComponent<CanvasGroup>();
-
-            if (popUpCanvasGroup == null)
-            {
-                popUpCanvasGroup = gameObject.AddComponent<CanvasGroup>();
-            }
-        }
     }
 
     private void applyVisibility()
     {
-        if (popUpCanvasGroup != null)
-        {
-            popUpCanvasGroup.alpha = visible ? 1f : 0f;
-            popUpCanvasGroup.blocksRaycasts = visible;
-            popUpCanvasGroup.interactable = visible;
-        }
+        popUpCanvasGroup.alpha = visible ? 1f : 0f;
+        popUpCanvasGroup.blocksRaycasts = visible;
+        popUpCanvasGroup.interactable = visible;
     }
 }

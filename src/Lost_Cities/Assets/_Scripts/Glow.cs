@@ -9,7 +9,7 @@ public static class Glow
     public static IEnumerator FadeSpriteToColor(SpriteRenderer spriteRenderer, bool visible, Color color, MonoBehaviour owner, float time = 0.3f)
     {
         Color targetColor = color;
-        if (!visible && spriteRenderer != null)
+        if (!visible)
         {
             targetColor = spriteRenderer.color;
             targetColor.a = 0f;

@@ -62,7 +62,7 @@ public class GoodInfo
         int[] amounts = new int[maxAmountsInSet.Length];
         if (goods != null)
         {
-            foreach (GoodInfo good in transformUniversalGoods ? GetGoodsCollectionAfterOptimalTransfromOfUniversalGoods(goods) : goods)
+            foreach (GoodInfo good in goods)
             {
                 amounts[GetIndexFromGoodType(good.GoodType, true)] += good.Amount;
             }
@@ -73,7 +73,7 @@ public class GoodInfo
 
     public static int GetIndexFromGoodType(GoodType goodType, bool includeUniversal)
     {
-        return includeUniversal ? (int)goodType : (int)goodType - 1;
+        return (int)goodType;
     }
 
     private static List<GoodInfo> toCollection(int[] amounts)
