@@ -56,7 +56,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
     }
 
     internal static class Engine
@@ -329,14 +328,6 @@ namespace UnityEngine
             coroutines.Add(coroutine);
             Step(coroutine);
             return coroutine;
-        }
-
-        internal static void StopCoroutine(Coroutine coroutine)
-        {
-            if (coroutine != null)
-            {
-                coroutines.Remove(coroutine);
-            }
         }
 
         internal static void StopCoroutines(MonoBehaviour owner)

@@ -36,8 +36,7 @@ namespace UnityEngine
         public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
-        public static void Destroy(Object obj) { Destroy(obj, 0f); }
-        public static void Destroy(Object obj, float t) { Engine.ScheduleDestroy(obj); }
+        public static void Destroy(Object obj) { Engine.ScheduleDestroy(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -253,18 +252,6 @@ namespace UnityEngine
 
         public static GameObject Find(string name)
         {
-            if (name.Contains("/"))
-            {
-                foreach (GameObject root in Engine.SceneRoots())
-                {
-                    GameObject found = Engine.FindByPath(root, name.TrimStart('/'), false);
-                    if (found != null)
-                    {
-                        return found;
-                    }
-                }
-                return null;
-            }
             return Engine.SceneObjects().FirstOrDefault(go => go.name == name && go.activeInHierarchy);
         }
     }
@@ -328,11 +315,6 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, routine);
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            Engine.StopCoroutine(routine);
-        }
-
         public void StopAllCoroutines()
         {
             Engine.StopCoroutines(this);
@@ -367,8 +349,6 @@ namespace UnityEngine
 
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-
-        public void SetParent(Transform newParent) { SetParent(newParent, true); }
 
         public void SetParent(Transform newParent, bool worldPositionStays)
         {

@@ -7,25 +7,14 @@ namespace UnityEngine
 {
     public class Texture2D : Object
     {
-        public Texture2D(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-        }
-
-        public int width { get; private set; }
-        public int height { get; private set; }
-        public static Texture2D whiteTexture { get; } = new Texture2D(4, 4);
+        public static Texture2D whiteTexture { get; } = new Texture2D();
     }
 
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect };
+            return new Sprite();
         }
     }
 
@@ -53,7 +42,6 @@ namespace UnityEngine
     public sealed class Animator : Behaviour
     {
         internal int stateHash;
-        internal float normalizedTime;
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
@@ -63,22 +51,17 @@ namespace UnityEngine
         public void Play(int stateNameHash, int layer, float normalizedTime)
         {
             stateHash = stateNameHash;
-            this.normalizedTime = normalizedTime;
         }
     }
 
     public sealed class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; }
-        public int playCount { get; private set; }
 
         public void Play()
         {
             isPlaying = true;
-            playCount++;
         }
-
-        public void Stop() { isPlaying = false; }
     }
 
     public sealed class Canvas : Behaviour

@@ -16,14 +16,12 @@ namespace UnityEngine.UI
         public RectTransform rectTransform { get { return transform as RectTransform; } }
     }
 
-    public abstract class MaskableGraphic : Graphic { }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public Sprite sprite { get; set; }
     }
 
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         public string text { get; set; } = string.Empty;
     }
@@ -37,13 +35,10 @@ namespace UnityEngine.UI
     public struct ColorBlock
     {
         public Color normalColor { get; set; }
-        public Color highlightedColor { get; set; }
-        public Color pressedColor { get; set; }
-        public Color disabledColor { get; set; }
 
         public static ColorBlock defaultColorBlock
         {
-            get { return new ColorBlock { normalColor = Color.white, highlightedColor = Color.white, pressedColor = Color.gray, disabledColor = Color.gray }; }
+            get { return new ColorBlock { normalColor = Color.white }; }
         }
     }
 
@@ -106,7 +101,6 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick
         {
             get { return m_OnClick; }
-            set { m_OnClick = value; }
         }
 
         public virtual void OnPointerClick(PointerEventData eventData)
@@ -150,7 +144,7 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable, IUpdateSelectedHandler
     {
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
+        public enum ContentType { Standard }
 
         [Serializable]
         public class SubmitEvent : UnityEvent<string> { }
@@ -290,11 +284,9 @@ namespace UnityEngine.UI
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
         public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
         public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
-        public Vector2 velocity { get; private set; }
 
         public void StopMovement()
         {
-            velocity = Vector2.zero;
         }
 
         // 1 is the top of the content, 0 its bottom; the content moves with it.
@@ -320,7 +312,6 @@ namespace UnityEngine.UI
     {
         public float minWidth { get; set; } = -1f;
         public float minHeight { get; set; } = -1f;
-        public bool ignoreLayout { get; set; }
     }
 
     public abstract class LayoutGroup : UIBehaviour
@@ -332,7 +323,7 @@ namespace UnityEngine.UI
             get
             {
                 return transform.children.OfType<RectTransform>()
-                    .Where(c => c.gameObject.activeSelf && (c.GetComponent<LayoutElement>() == null || !c.GetComponent<LayoutElement>().ignoreLayout));
+                    .Where(c => c.gameObject.activeSelf);
             }
         }
 
@@ -350,10 +341,8 @@ namespace UnityEngine.UI
         }
     }
 
-    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup { }
-
     /// <summary>Children left to right from the group's left edge, centred vertically.</summary>
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
+    public class HorizontalLayoutGroup : LayoutGroup
     {
         internal override void Arrange()
         {
@@ -368,7 +357,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>Children top to bottom from the group's top edge, centred horizontally.</summary>
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
+    public class VerticalLayoutGroup : LayoutGroup
     {
         internal override void Arrange()
         {
