@@ -314,6 +314,15 @@ namespace Tests
             }
         }
 
+        [Serializable]
+        private class NotASavedGame
+        {
+            public static int Made;
+
+            [System.Runtime.Serialization.OnDeserialized]
+            private void Count(System.Runtime.Serialization.StreamingContext context) { Made++; }
+        }
+
         [Fact]
         public void SavedGamesAndTurnsRoundTripAsStringsAndABadFileGivesNoGame()
         {
@@ -351,6 +360,21 @@ namespace Tests
                 File.WriteAllText(GameDataManager.GetPathForAutoSaveFile(), "not a saved game");
                 Assert.Null(GameDataManager.GetAutosaveGameData());
                 Assert.False(GameDataManager.IsAnyGameToContinue());
+
+                // A file or string that holds another object than a saved game or a turn: nothing of it is made.
+                byte[] other;
+                using (var stream = new MemoryStream())
+                {
+#pragma warning disable SYSLIB0011
+                    new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(stream, new NotASavedGame());
+#pragma warning restore SYSLIB0011
+                    other = stream.ToArray();
+                }
+                File.WriteAllBytes(GameDataManager.GetPathForAutoSaveFile(), other);
+                Assert.Null(GameDataManager.GetAutosaveGameData());
+                Assert.Null(GameDataManager.LoadGameFromFormatedString(Convert.ToBase64String(other)));
+                Assert.Null(GameDataManager.GetPlayerTurnInfoFromFormatedString(Convert.ToBase64String(other)));
+                Assert.Equal(0, NotASavedGame.Made);
             }
         }
     }

@@ -32,14 +32,14 @@ public class AchievementsManager : MonoBehaviour{
 					case ActionType.PlaceNewArmies :
 						recTroops += lastCompletedTurnInfo.DoneMoves[i].ActionInfo.Amount;
 						if(chosenRegionsID != -1 
-							&& lastCompletedTurnInfo.DoneMoves[i].ActionData.TargetRegion.GetNumberOfCitiesOfPlayerInRegion(chosenRegionsID) > 0){
+							&& lastCompletedTurnInfo.DoneMoves[i].ActionData.TargetRegion.GetNumberOfCitiesOfPlayerInRegion(playerForAchievements.ID) > 0){
 							chosenTroopsRegions.Add(lastCompletedTurnInfo.DoneMoves[i].ActionData.TargetRegion);
 							chosenMoveIndex.Add(i);
 						}
 						break;
 					case ActionType.BuildCity :
 						builtCities += lastCompletedTurnInfo.DoneMoves[i].ActionInfo.Amount;
-						builtCityInHomeRegion = playerForAchievements.ID == lastCompletedTurnInfo.DoneMoves[i].ActionData.TargetRegion.MountainCityPlayerIndex;
+						builtCityInHomeRegion |= playerForAchievements.ID == lastCompletedTurnInfo.DoneMoves[i].ActionData.TargetRegion.MountainCityPlayerIndex;
 						break;
 					case ActionType.MoveArmiesOverWater :
 						if(!makeTheMostPromPlace){

@@ -77,11 +77,11 @@ public static class GameDataManager
     {
         ComplexGameInfo savedInfo = null;
 
-        if (!string.IsNullOrEmpty(path))
+        if (!string.IsNullOrEmpty(path) && File.Exists(path))
         {
-            using (var stream = new FileStream(path, FileMode.OpenOrCreate))
+            using (var stream = new FileStream(path, FileMode.Open))
             {
-                IFormatter formatter = new BinaryFormatter();
+                IFormatter formatter = new BinaryFormatter { Binder = new SavedGameBinder() };
                 try
                 {
                     savedInfo = (ComplexGameInfo)formatter.Deserialize(stream);
@@ -106,10 +106,18 @@ public static class GameDataManager
 
         if (!string.IsNullOrEmpty(savedGame))
         {
-            byte[] b = System.Convert.FromBase64String(savedGame);
+            byte[] b;
+            try
+            {
+                b = System.Convert.FromBase64String(savedGame);
+            }
+            catch (System.FormatException)
+            {
+                return null;
+            }
             using (MemoryStream stream = new MemoryStream(b))
             {
-                IFormatter formatter = new BinaryFormatter();
+                IFormatter formatter = new BinaryFormatter { Binder = new SavedGameBinder() };
                 try
                 {
                     savedInfo = (ComplexGameInfo)formatter.Deserialize(stream);
@@ -132,9 +140,9 @@ public static class GameDataManager
     {
         ComplexGameInfo savedInfo = null;
 
-        if(!string.IsNullOrEmpty(path))
+        if(!string.IsNullOrEmpty(path) && File.Exists(path))
         {
-            using( var stream = new FileStream(path, FileMode.OpenOrCreate))
+            using( var stream = new FileStream(path, FileMode.Open))
             {                
                 try
                 {
@@ -165,10 +173,18 @@ public static class GameDataManager
 
         if (!string.IsNullOrEmpty(savedTurnInfo))
         {
-            byte[] b = System.Convert.FromBase64String(savedTurnInfo);
+            byte[] b;
+            try
+            {
+                b = System.Convert.FromBase64String(savedTurnInfo);
+            }
+            catch (System.FormatException)
+            {
+                return null;
+            }
             using (MemoryStream stream = new MemoryStream(b))
             {
-                IFormatter formatter = new BinaryFormatter();
+                IFormatter formatter = new BinaryFormatter { Binder = new SavedGameBinder() };
                 try
                 {
                     savedInfo = (ComplexPlayerTurnInfo)formatter.Deserialize(stream);
