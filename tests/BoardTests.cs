@@ -129,6 +129,11 @@ namespace Tests
                 Assert.Equal((Vector3.one, false), (city.Find("Body").localScale, Driver.Find("Ship(Clone)") != null));
                 Assert.Equal("troops_Blue 1, city_Blue 1 |  | troops_Red 1 | city_Green 1 ic_mountain_city, troops_Green 5 ic_lock | start_city, city_Red 1, troops_Blue 1",
                     string.Join(" | ", new[] { 3, 5, 9, 1, 6 }.Select(Pieces)));
+
+                Model(1).Cities[2] = 0;
+                Region(1).RegionView.ShowDestroyCityAnimation(2);
+                Driver.RunFrame();
+                Assert.Equal("troops_Green 5 ic_lock", Pieces(1));
             }
         }
 
@@ -217,6 +222,12 @@ namespace Tests
                 scroll.StartZoomOut();
                 Driver.RunSeconds(3f);
                 Assert.Equal((CameraState.none, 14f, new Vector3(0f, 0f, -10f)), (scroll.State, camera.orthographicSize, camera.transform.position));
+
+                // Key frames set in the editor; the last two are close enough to be joined.
+                typeof(CameraScroll).GetField("keyFrames", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(scroll, new List<Vector2> { new Vector2(0f, -4f), new Vector2(0f, 4f), new Vector2(1f, 4f) });
+                scroll.StartAnimation();
+                Driver.RunSeconds(3f);
+                Assert.Equal((CameraState.none, 0f), (scroll.State, (float)System.Math.Round(Vector3.Distance(camera.transform.position, new Vector3(0f, 4f, -10f)), 3)));
             }
         }
 

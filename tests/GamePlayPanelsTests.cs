@@ -59,12 +59,20 @@ namespace Tests
                 Assert.True(Position(world, "Current Player Panel") < -200f);
                 Driver.RunSeconds(1f);
                 Assert.Equal((0f, "player_icon_Red crest_Red Bob 1/3 2/18 5"), (Position(world, "Current Player Panel"), Shown(world, "Current Player Panel")));
+                current.SwitchToPlayer(null);
+                Driver.RunSeconds(1f);
+                current.Refresh();
+                Driver.RunSeconds(1f);
+                Assert.Equal(0f, Position(world, "Current Player Panel"));
 
                 ExpectedActionsPanel expected = world.Get<ExpectedActionsPanel>("Expected Actions Panel");
                 expected.ShowAndSetupWindow(turn, PlayerColor.Blue, true);
                 Driver.RunSeconds(1f);
                 Assert.Equal("action_PlaceNewArmies 3 card_red_glow action_BuildCity 1 card_red_glow action_MoveArmiesOverWater 1", Shown(world, "Expected Actions Panel/Actions"));
                 Assert.Equal(-10f, Position(world, "Expected Actions Panel"));
+                expected.SetupWindow(Actions(ActionType.BuildCity, ActionType.BuildCity, ActionType.BuildCity, ActionType.DecideIfClaimBuilders, ActionType.BuildCity), PlayerColor.Blue, true);
+                Driver.RunSeconds(1f);
+                Assert.Equal(string.Join(" ", Enumerable.Repeat("action_BuildCity 1 card_red_glow", 4)), Shown(world, "Expected Actions Panel/Actions"));
                 expected.CloseWindow();
                 Driver.RunSeconds(1f);
                 Assert.Equal(210f, Position(world, "Expected Actions Panel"));

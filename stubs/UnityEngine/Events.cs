@@ -39,6 +39,8 @@ namespace UnityEngine.Events
         internal List<PersistentCall> persistentCalls = new List<PersistentCall>();
         [NonSerialized] internal List<Delegate> listeners = new List<Delegate>();
 
+        public void RemoveAllListeners() { listeners.Clear(); }
+
         internal void InvokeAll(object[] args)
         {
             foreach (PersistentCall call in persistentCalls.ToList())

@@ -48,7 +48,7 @@ public class CameraScroll : MonoBehaviour
 
 		this.keyFrames.Clear ();
 		this.keyFrames.Add (this.transform.position);
-		this.keyFrames.Add (target - this.screenWorldDeltaPosition);
+		this.keyFrames.Add (target + this.screenWorldDeltaPosition);
 		this.StartAnimation();
 	}
 	
@@ -359,7 +359,7 @@ public class CameraScroll : MonoBehaviour
 		int i = 0;
 		while (i < this.snapedKeyFrames.Count - 1)
 		{
-			Vector2 distance = this.keyFrames[i] - this.keyFrames[i + 1];
+			Vector2 distance = this.snapedKeyFrames[i] - this.snapedKeyFrames[i + 1];
 			distance.x = Mathf.Abs(distance.x);
 			distance.y = Mathf.Abs(distance.y);
 			Vector2 minDistance = this.screenWorldSize / 4;
@@ -396,7 +396,7 @@ public class CameraScroll : MonoBehaviour
 	/// </summary>
 	private void makeAnimationStep()
 	{
-		if (this.keyFrameID >= this.keyFrames.Count)
+		if (this.keyFrameID >= this.snapedKeyFrames.Count)
 		{
 			this.cameraState = CameraState.none;
 			return;
@@ -664,7 +664,7 @@ public class CameraScroll : MonoBehaviour
 		this.setCameraSize(minCameraSize);
 		Vector3 regionPosition = region.transform.position;
 		regionPosition.z = this.transform.position.z;
-		this.transform.position = this.snapCameraPositionToLevelFrame(regionPosition);
+		regionPosition = this.snapCameraPositionToLevelFrame(regionPosition);
 		this.transform.position = regionPosition;
 	}
 

@@ -88,11 +88,12 @@ public class PopUpGameplayMenu : PopUpWindow
         base.OnDestroy();
 
 
-        backToMainMenuButton.onClick.RemoveListener(() => { this.OnGameplayMenuButtonClicked( backToMainMenuButton ); } );
-        startAgainButton.onClick.RemoveListener(() => { this.OnGameplayMenuButtonClicked( startAgainButton ); } );
-        surrenderButton.onClick.RemoveListener(() => { this.OnGameplayMenuButtonClicked( surrenderButton ); } );
-        helpButton.onClick.RemoveListener(() => { this.OnGameplayMenuButtonClicked( helpButton ); } );
-        settingsButton.onClick.RemoveListener(() => { this.OnGameplayMenuButtonClicked( settingsButton ); } );
+        backToMainMenuButton.onClick.RemoveAllListeners();
+        startAgainButton.onClick.RemoveAllListeners();
+        surrenderButton.onClick.RemoveAllListeners();
+        replayButton.onClick.RemoveAllListeners();
+        helpButton.onClick.RemoveAllListeners();
+        settingsButton.onClick.RemoveAllListeners();
     }
 
 

@@ -114,6 +114,7 @@ public class CurrentPlayerPanel : EdgePinedPanel {
 	protected IEnumerator makeSwitchToPlayerAnimation(PlayerInfo playerInfo)
 	{
 		currentSwitchinganimationState = SwitichAnimaitonState.Hiding;
+		IsVisbile = playerInfo != null;
 		yield return StartCoroutine (makePanelVisibleAnimationToAnchoredPosition (hiddenPosition, 0.49f));
 		if (playerInfo != null) {
 			setupViews (playerInfo);

@@ -64,15 +64,15 @@ public class ExpectedActionsPanel : EdgePinedPanel {
 		int cardActionViewStartIndex = Mathf.Max(0, actionViews.Count - cardActionsNumber);
 		for (int i = 0; i < actionsInfo.Count; i++) {
 			if (ActionInfo.IsActionTypeCardActionType(actionsInfo[i].ActionType)) {
-				if (i == actionViews.Count) {
+				if (cardActionViewStartIndex == actionViews.Count) {
 					GameObject expectedActionObject = Instantiate (expectedActionPrefab);
 					expectedActionObject.transform.SetParent (expectedActionsContainer.transform, false);
 					actionViews.Add (expectedActionObject.GetComponent<ActionView> ());
 
 					//refresh position of new action object
-					RectTransform newActionRectTransform = actionViews [i].GetComponent<RectTransform>();
+					RectTransform newActionRectTransform = actionViews [cardActionViewStartIndex].GetComponent<RectTransform>();
 					Vector2 position = Vector2.zero;
-					position.x = -newActionRectTransform.rect.width * (actionsInfo.Count - i - 1);
+					position.x = -newActionRectTransform.rect.width * (cardActionsNumber - cardActionViewStartIndex - 1);
 					newActionRectTransform.anchoredPosition = position;
 				}
 

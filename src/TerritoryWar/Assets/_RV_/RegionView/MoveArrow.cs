@@ -25,7 +25,7 @@ public class MoveArrow : MonoBehaviour
     /// </summary>
     public static List<MoveArrow> CreateMoveArrows(Vector3 startPosition, Vector3 targetPosition, float animationTime, PlayerColor playerColor)
     {
-        Vector3 bend = new Vector3(targetPosition.y - startPosition.y, targetPosition.x - startPosition.x, 0f) / 5f;
+        Vector3 bend = new Vector3(startPosition.y - targetPosition.y, targetPosition.x - startPosition.x, 0f) / 5f;
         Vector3[] path = new Vector3[] { (startPosition + targetPosition) / 2f + bend, targetPosition };
         List<MoveArrow> arrows = new List<MoveArrow>();
         for (int i = 0; i < arrowsOnPath; i++)

@@ -329,9 +329,9 @@ public class RegionView : MonoBehaviour
                     if (troops[playerID].ShipView != null && troops[playerID].ShipView.StartPosition == shipEndPosition)
                     {
                         troopsToMove.ShipView = troops[playerID].ShipView;
-                        float fullDistance = (shipEndPosition - shipStartPosition).sqrMagnitude;
+                        float fullDistance = (shipEndPosition - shipStartPosition).magnitude;
                         shipStartPosition = troopsToMove.ShipView.transform.position;
-                        float remainingDistance = (shipEndPosition - shipStartPosition).sqrMagnitude;
+                        float remainingDistance = (shipEndPosition - shipStartPosition).magnitude;
                         troopsToMove.ShipView.MakeAnimationBetweenPosition(shipStartPosition, shipEndPosition, Mathf.Min(remainingDistance / fullDistance * 1.2f, 1.2f));
                     }
                     else
@@ -388,7 +388,7 @@ public class RegionView : MonoBehaviour
 
     public void ShowDestroyCityAnimation(int playerId)
     {
-        if (startCityView != null)
+        if (playerId != -1)
         {
             refreshCities();
         }
@@ -866,7 +866,7 @@ public class RegionView : MonoBehaviour
         Vector3[] pathToTired = new Vector3[2];
         pathToTired[pathToTired.Length - 1] = targetPostion;
 
-        Vector3 bezierPointOffset = new Vector3(targetPostion.y - arrow.transform.position.y, targetPostion.x - arrow.transform.position.x, 0f);
+        Vector3 bezierPointOffset = new Vector3(arrow.transform.position.y - targetPostion.y, targetPostion.x - arrow.transform.position.x, 0f);
         bezierPointOffset /= 5f;
         pathToTired[pathToTired.Length - 2] = (arrow.gameObject.transform.position + targetPostion) / 2f + bezierPointOffset;
 

@@ -54,6 +54,7 @@ public class ChoosePlayerPanel : PopUpWindow
             playersButtons[i].gameObject.SetActive(false);
         }
         
+        displayedPlayers.Clear();
         for (int i = 0; i < playersIds.Count; i++)
         {
             int playerId = playersIds[i];
