@@ -140,6 +140,7 @@ namespace Tests
         {
             using var world = new World();
             var answers = new List<string>();
+            InputPopUpWindow.Instance.Show(InputField.ContentType.Standard, "Room name", (ok, text) => answers.Add("stale"));
             InputPopUpWindow.Instance.Show(InputField.ContentType.Standard, "Room password", (ok, text) => answers.Add(ok + " " + text));
             Driver.RunFrame();
             Assert.Equal("Room password", world.Get<Text>("Input PopUp/Window/Input/Placeholder").text);
@@ -150,6 +151,10 @@ namespace Tests
             world.Type("Input PopUp/Window/Input", "typo");
             world.Click("Input PopUp/Window/Cancel Button");
             Assert.Equal(new[] { "True secret", "False typo" }, answers);
+            InputPopUpWindow.Instance.Show(InputField.ContentType.Standard, "Room password", (ok, text) => InputPopUpWindow.Instance.Show(InputField.ContentType.Standard, "Again"));
+            world.Click("Input PopUp/Window/Confirm Button");
+            Assert.True(InputPopUpWindow.Instance.IsVisbile);
+            InputPopUpWindow.Instance.Close();
 
             ColorSelectionPopUp.Instance.Show(new List<bool> { true, false, true, true, true }, (ok, color) => answers.Add(ok + " " + color));
             Driver.RunFrame();
@@ -159,6 +164,14 @@ namespace Tests
             world.Click("Color Selection Panel/Green");
             Assert.Equal("True Green", answers.Last());
             Assert.False(ColorSelectionPopUp.Instance.IsVisbile);
+
+            PopUpWindowWithMessage.Instance.Show("Join the room?", null, ok => answers.Add("join " + ok));
+            PopUpWindowWithMessage.Instance.Show("Create the room?", null, ok => PopUpWindowWithMessage.Instance.Show("Room exists"));
+            world.Click("Message PopUp/Window/Confirm Button");
+            Assert.True(PopUpWindowWithMessage.Instance.IsVisbile);
+            Assert.Equal("Room exists", world.Get<Text>("Message PopUp/Window/Message").text);
+            world.Click("Message PopUp/Window/Confirm Button");
+            Assert.Equal(3, answers.Count);
 
             LoadingPopUpWindow.Instance.Show();
             Driver.RunFrame();

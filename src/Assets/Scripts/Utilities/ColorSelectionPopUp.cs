@@ -29,6 +29,7 @@ public class ColorSelectionPopUp : PopUpWindow
     public void Show(List<bool> availableColors, OnCloseWindowWithConfirmOptionHandler closeWindowWithConfirmOptionHandler)
     {
         playerColorSelectionPanel.Setup( availableColors );
+        Close();
 
         if( closeWindowWithConfirmOptionHandler != null )
         {
@@ -40,22 +41,24 @@ public class ColorSelectionPopUp : PopUpWindow
 
     protected override void OnCancelButtonClicked()
     {
-        if( OnCloseWindowWithConfirmOption != null )
-        {
-            OnCloseWindowWithConfirmOption( false, playerColorSelectionPanel.SelectedPlayerColor );
-        }
-
+        OnCloseWindowWithConfirmOptionHandler handler = OnCloseWindowWithConfirmOption;
         Close();
+
+        if( handler != null )
+        {
+            handler( false, playerColorSelectionPanel.SelectedPlayerColor );
+        }
     }
 
     protected override void OnConfirmButtonClicked()
     {
-        if( OnCloseWindowWithConfirmOption != null )
-        {
-            OnCloseWindowWithConfirmOption(true, playerColorSelectionPanel.SelectedPlayerColor);
-        }
-
+        OnCloseWindowWithConfirmOptionHandler handler = OnCloseWindowWithConfirmOption;
         Close();
+
+        if( handler != null )
+        {
+            handler(true, playerColorSelectionPanel.SelectedPlayerColor);
+        }
     }
 
     public override void Close()

@@ -28,6 +28,7 @@ public class InputPopUpWindow : PopUpWindow
         this.inputField.text = string.Empty;
         this.inputField.contentType = contentType;
         this.inputField.placeholder.GetComponent<Text>().text = placeholderString;
+        Close();
 
         if( closeWindowWithConfirmOptionHandler != null )
         {
@@ -39,22 +40,24 @@ public class InputPopUpWindow : PopUpWindow
 
     protected override void OnCancelButtonClicked()
     {
-        if( OnCloseWindowWithConfirmOption != null )
-        {
-            OnCloseWindowWithConfirmOption( false, this.inputField.text );
-        }
-
+        OnCloseWindowWithConfirmOptionHandler handler = OnCloseWindowWithConfirmOption;
         Close();
+
+        if( handler != null )
+        {
+            handler( false, this.inputField.text );
+        }
     }
 
     protected override void OnConfirmButtonClicked()
     {
-        if( OnCloseWindowWithConfirmOption != null )
-        {
-            OnCloseWindowWithConfirmOption(true, this.inputField.text);
-        }
-
+        OnCloseWindowWithConfirmOptionHandler handler = OnCloseWindowWithConfirmOption;
         Close();
+
+        if( handler != null )
+        {
+            handler(true, this.inputField.text);
+        }
     }
 
     public override void Close()

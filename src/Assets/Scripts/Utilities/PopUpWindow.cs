@@ -89,22 +89,24 @@ public class PopUpWindow : MonoBehaviour
 
     protected virtual void OnCancelButtonClicked()
     {
-        if (OnCloseWindowWithConfirmOption != null)
-        {
-            OnCloseWindowWithConfirmOption(false);
-        }
-
+        OnCloseWindowWithConfirmOptionHandler handler = OnCloseWindowWithConfirmOption;
         Close();
+
+        if (handler != null)
+        {
+            handler(false);
+        }
     }
 
     protected virtual void OnConfirmButtonClicked()
     {
-        if (OnCloseWindowWithConfirmOption != null)
-        {
-            OnCloseWindowWithConfirmOption(true);
-        }
-
+        OnCloseWindowWithConfirmOptionHandler handler = OnCloseWindowWithConfirmOption;
         Close();
+
+        if (handler != null)
+        {
+            handler(true);
+        }
     }
 
     private void setVisible(bool visible)

@@ -24,6 +24,7 @@ public class PopUpWindowWithMessage : PopUpWindow
         messageLabel.text = message;
         TitleLabel.text = title ?? string.Empty;
         cancelButton.gameObject.SetActive(closeWindowWithConfirmOptionHandler != null);
+        Close();
 
         if (closeWindowWithConfirmOptionHandler != null)
         {
