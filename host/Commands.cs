@@ -55,7 +55,7 @@ namespace Host
                     Driver.Scroll(float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out float d) ? d : 0f);
                     break;
                 case "show":
-                    Show.Print(string.IsNullOrEmpty(rest) ? null : Resolve(rest), output);
+                    if (string.IsNullOrEmpty(rest)) Show.Print(null, output); else WithObject(rest, output, go => Show.Print(go, output));
                     return true;
                 default:
                     output.WriteLine("unknown command: " + words[0] + ". " + Help);

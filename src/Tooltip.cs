@@ -152,7 +152,7 @@ public class Tooltip : MonoBehaviour {
         }
     }
 
-    void OnDestory() {
+    void OnDestroy() {
         if(Instance == this) {
             Instance = null;
         }

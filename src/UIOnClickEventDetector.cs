@@ -24,7 +24,7 @@ public class UIOnClickEventDetector : MonoBehaviour {
         }
         else {
             eventTriger = GetComponent<EventTrigger>();
-            if (object.ReferenceEquals(eventTriger, null)) {
+            if (eventTriger == null) {
                 eventTriger = gameObject.AddComponent<EventTrigger>();
             }
 
@@ -60,7 +60,7 @@ public class UIOnClickEventDetector : MonoBehaviour {
         }
     }
 
-    void Destroy() {
+    void OnDestroy() {
         if (button != null) {
             button.onClick.RemoveListener(onClickAction);
         }
