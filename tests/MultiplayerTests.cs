@@ -90,6 +90,14 @@ namespace Tests
             world.Click("Online Game Button");
             Assert.True(Helper.IsConnected);
             Assert.True(world.Visible("Canvas/Multiplayer Rooms Window"));
+
+            // A later run after a Facebook log-in with both boxes ticked: its automatic log-in keeps them ticked.
+            using var later = new World();
+            GlobalPrefs.AutoLogin = GlobalPrefs.FacebookLogin = GlobalPrefs.InformAboutNews = true;
+            later.Click("Online Game Button");
+            Assert.True(later.Visible("Canvas/Multiplayer Rooms Window"));
+            Assert.True(GlobalPrefs.AutoLogin && GlobalPrefs.InformAboutNews);
+            FacebookHelper.FacebookHelperInstance.LogOut();
         }
 
         [Fact]

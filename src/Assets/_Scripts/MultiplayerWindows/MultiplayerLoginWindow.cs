@@ -193,7 +193,8 @@ public class MultiplayerLoginWindow : MultiplayerWindowTemplate {
         //Próba ręczna
         if(opperationStartedSucces) {
             if(logViaFacebook) {
-                OnLoginViaFacebookClicked();
+                autologinProceed = true;
+                opperationStartedSucces = beginLoginViaFacebookProcess();
             } else {
                 opperationStartedSucces = !string.IsNullOrEmpty(username) && !string.IsNullOrEmpty(password);
                 if(opperationStartedSucces) {
@@ -220,7 +221,7 @@ public class MultiplayerLoginWindow : MultiplayerWindowTemplate {
         ShowLoadingOrInternetConnectionProblemPopUp(startedWithSucces);
     }
 
-    protected void beginLoginViaFacebookProcess() {
+    protected bool beginLoginViaFacebookProcess() {
         bool startedWithSucces = SessionManager.Instance.StartSession(null, null, true);
         if(startedWithSucces) {
             logingViaFacebook = true;
@@ -229,6 +230,7 @@ public class MultiplayerLoginWindow : MultiplayerWindowTemplate {
             string errorMessage = Localization.Get("CouldNotConnectToFacebookKey") + " " + Localization.Get("CouldNotConnectPart2Key");
             PopUpWindowWithMessage.Instance.Show(errorMessage, OperationFailedTitle, null);
         }
+        return startedWithSucces;
     }
 
     protected void OnDisable() {
