@@ -254,7 +254,7 @@ public class MultiplayerHelper : MonoBehaviour
             }
             OnUserLoginOperationResultRecived?.Invoke(this, success, response.DebugMessage);
         }
-        else if (response.OperationCode != OperationCode.WebRpc)
+        else if (response.OperationCode == OperationCode.CreateGame || response.OperationCode == OperationCode.JoinGame)
         {
             if (success)
             {

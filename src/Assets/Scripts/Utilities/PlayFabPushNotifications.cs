@@ -58,7 +58,7 @@ public class PlayFabPushNotifications : MonoBehaviour
         DontDestroyOnLoad(this.gameObject);
     }
 
-    private void OnDestory()
+    private void OnDestroy()
     {
         PlayFabGoogleCloudMessaging._RegistrationReadyCallback -= OnGCMReady;
         PlayFabGoogleCloudMessaging._RegistrationCallback -= OnGCMRegistration;
