@@ -165,7 +165,7 @@ public class AchievementsManager : MonoBehaviour{
 										#region Odlicz od zbudowanych miast, te które wybudowano po wybraniu regionu
 										for(int j = lastCompletedTurnInfo.DoneMoves.Count - 1; j >= 0; j--){
 											if(lastCompletedTurnInfo.DoneMoves[j].ActionInfo.ActionType == ActionType.BuildCity
-											   && ((UnityEngine.Object)lastCompletedTurnInfo.DoneMoves[j].ActionData.TargetRegion == (UnityEngine.Object)chosenTroopsRegions[i])){
+											   && (lastCompletedTurnInfo.DoneMoves[j].ActionData.TargetRegion == chosenTroopsRegions[i])){
 												playersCitiesInRegion -= lastCompletedTurnInfo.DoneMoves[j].ActionInfo.Amount;
 												if(playersCitiesInRegion <= 0){
 													if(chosenMoveIndex[i] < j){
