@@ -146,14 +146,14 @@ public class MapListElement : MonoBehaviour
 		if (mainContentCanvasGroup != null)
 		{
 			mainContentCanvasGroup.blocksRaycasts = !visible;
-			float num = ((!visible) ? 1f : 0f);
+			float alpha = (visible ? 0f : 1f);
 			if (animated)
 			{
-				StartCoroutine(iTweenUI.FadeCanvasGroupToAlpha(mainContentCanvasGroup, num, 0.4f, this));
+				StartCoroutine(iTweenUI.FadeCanvasGroupToAlpha(mainContentCanvasGroup, alpha, 0.4f, this));
 			}
 			else
 			{
-				mainContentCanvasGroup.alpha = num;
+				mainContentCanvasGroup.alpha = alpha;
 			}
 			refreshInfoButtons();
 		}
