@@ -163,18 +163,18 @@ public class MapListElement : MonoBehaviour
 	{
 		if (mainContentCanvasGroup != null)
 		{
-			bool flag = false;
+			bool isEnglish = false;
 			if (GlobalPrefs.Language == Language.English)
 			{
-				flag = true;
+				isEnglish = true;
 			}
 			if (infoButton != null)
 			{
-				infoButton.gameObject.SetActive(flag && mainContentCanvasGroup.blocksRaycasts);
+				infoButton.gameObject.SetActive(isEnglish && mainContentCanvasGroup.blocksRaycasts);
 			}
 			if (closeInfoButton != null)
 			{
-				closeInfoButton.gameObject.SetActive(flag && !mainContentCanvasGroup.blocksRaycasts);
+				closeInfoButton.gameObject.SetActive(isEnglish && !mainContentCanvasGroup.blocksRaycasts);
 			}
 		}
 	}
