@@ -121,9 +121,9 @@ public class MainMenu : MainMenuWindowTemplate
 	{
 		base.OnEnable();
 		mainMenuNavigator.SetChatVisible(false);
-		bool flag = GameDataManager.IsAnyGameToContinue();
-		continueGameButton.interactable = flag;
-		continueGameButton.gameObject.SetActive(flag);
+		bool anyGameToContinue = GameDataManager.IsAnyGameToContinue();
+		continueGameButton.interactable = anyGameToContinue;
+		continueGameButton.gameObject.SetActive(anyGameToContinue);
 		wordPressNewsChecker.CheckForNews();
 		updateNewsBadge();
 	}
