@@ -146,14 +146,14 @@ public class MapListElement : MonoBehaviour
 		if (mainContentCanvasGroup != null)
 		{
 			mainContentCanvasGroup.blocksRaycasts = !visible;
-			float num = ((!visible) ? 1f : 0f);
+			float alpha = (visible ? 0f : 1f);
 			if (animated)
 			{
-				StartCoroutine(iTweenUI.FadeCanvasGroupToAlpha(mainContentCanvasGroup, num, 0.4f, this));
+				StartCoroutine(iTweenUI.FadeCanvasGroupToAlpha(mainContentCanvasGroup, alpha, 0.4f, this));
 			}
 			else
 			{
-				mainContentCanvasGroup.alpha = num;
+				mainContentCanvasGroup.alpha = alpha;
 			}
 			refreshInfoButtons();
 		}
@@ -163,18 +163,18 @@ public class MapListElement : MonoBehaviour
 	{
 		if (mainContentCanvasGroup != null)
 		{
-			bool flag = false;
+			bool isEnglish = false;
 			if (GlobalPrefs.Language == Language.English)
 			{
-				flag = true;
+				isEnglish = true;
 			}
 			if (infoButton != null)
 			{
-				infoButton.gameObject.SetActive(flag && mainContentCanvasGroup.blocksRaycasts);
+				infoButton.gameObject.SetActive(isEnglish && mainContentCanvasGroup.blocksRaycasts);
 			}
 			if (closeInfoButton != null)
 			{
-				closeInfoButton.gameObject.SetActive(flag && !mainContentCanvasGroup.blocksRaycasts);
+				closeInfoButton.gameObject.SetActive(isEnglish && !mainContentCanvasGroup.blocksRaycasts);
 			}
 		}
 	}
