@@ -33,8 +33,8 @@ public class SessionManager : MonoBehaviour
     {
         if( singletionInstance == null )
         {
-            GameObject obj = new GameObject( "Session Manager" );
-            singletionInstance = obj.AddComponent<SessionManager>();
+            GameObject sessionManagerObject = new GameObject( "Session Manager" );
+            singletionInstance = sessionManagerObject.AddComponent<SessionManager>();
         }
 
         return singletionInstance;
