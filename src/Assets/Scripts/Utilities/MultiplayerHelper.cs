@@ -27,9 +27,9 @@ public class MultiplayerHelper : MonoBehaviour
         {
             if (singletonInstance == null)
             {
-                GameObject obj = new GameObject("Multiplayer Helper");
-                singletonInstance = obj.AddComponent<MultiplayerHelper>();
-                DontDestroyOnLoad(obj);
+                GameObject helperObject = new GameObject("Multiplayer Helper");
+                singletonInstance = helperObject.AddComponent<MultiplayerHelper>();
+                DontDestroyOnLoad(helperObject);
             }
 
             return singletonInstance;
