@@ -126,8 +126,8 @@ public class ChatPanel : EdgePinedPanel
             MultiplayerHelper.Instance.OnGlobalChatHistoryArrived += OnGlobalChatHistoryArrived;
             MultiplayerHelper.Instance.OnJoined += OnJoinedToRoom;
 
-            Vector2 fullVisibleChatPanelAnchoredPosition = getLocalAnchoredPositionForState(ChatWindowState.Hidden);
-            chatPanelRectTransform.anchoredPosition = fullVisibleChatPanelAnchoredPosition;
+            Vector2 hiddenChatPanelAnchoredPosition = getLocalAnchoredPositionForState(ChatWindowState.Hidden);
+            chatPanelRectTransform.anchoredPosition = hiddenChatPanelAnchoredPosition;
             chatWindowState = ChatWindowState.Hidden;
 
             CheckChatChannelIsAvailable();
