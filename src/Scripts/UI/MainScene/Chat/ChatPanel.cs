@@ -411,8 +411,8 @@ public class ChatPanel : EdgePinedPanel
 
         GameObject newChatMessageGO = (GameObject)Instantiate(chatMessagePrefab, containerForNewMessage.transform, false);
 
-        ChatMessageView roomChatMessageView = newChatMessageGO.GetComponent<ChatMessageView>();
-        roomChatMessageView.Setup(chatMessageInfo);
+        ChatMessageView chatMessageView = newChatMessageGO.GetComponent<ChatMessageView>();
+        chatMessageView.Setup(chatMessageInfo);
 
         resetScrollPosition();
 
@@ -426,13 +426,13 @@ public class ChatPanel : EdgePinedPanel
         switch (chatChannelToAddMessage)
         {
             case ChatChannel.Room:
-                roomChatMessages.Add(roomChatMessageView);
+                roomChatMessages.Add(chatMessageView);
                 break;
             case ChatChannel.Global:
-                globalChatMessages.Add(roomChatMessageView);
+                globalChatMessages.Add(chatMessageView);
                 break;
             default:
-                roomChatMessages.Add(roomChatMessageView);
+                roomChatMessages.Add(chatMessageView);
                 break;
         }
     }
