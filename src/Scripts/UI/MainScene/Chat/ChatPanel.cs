@@ -409,7 +409,7 @@ public class ChatPanel : EdgePinedPanel
                 break;
         }
 
-        GameObject newChatMessageGO = (GameObject)Instantiate(chatMessagePrefab, containerForNewMessage.transform, false);
+        GameObject newChatMessageGO = Instantiate(chatMessagePrefab, containerForNewMessage.transform, false);
 
         ChatMessageView chatMessageView = newChatMessageGO.GetComponent<ChatMessageView>();
         chatMessageView.Setup(chatMessageInfo);
