@@ -126,8 +126,8 @@ public class ChatPanel : EdgePinedPanel
             MultiplayerHelper.Instance.OnGlobalChatHistoryArrived += OnGlobalChatHistoryArrived;
             MultiplayerHelper.Instance.OnJoined += OnJoinedToRoom;
 
-            Vector2 fullVisibleChatPanelAnchoredPosition = getLocalAnchoredPositionForState(ChatWindowState.Hidden);
-            chatPanelRectTransform.anchoredPosition = fullVisibleChatPanelAnchoredPosition;
+            Vector2 hiddenChatPanelAnchoredPosition = getLocalAnchoredPositionForState(ChatWindowState.Hidden);
+            chatPanelRectTransform.anchoredPosition = hiddenChatPanelAnchoredPosition;
             chatWindowState = ChatWindowState.Hidden;
 
             CheckChatChannelIsAvailable();
@@ -409,10 +409,10 @@ public class ChatPanel : EdgePinedPanel
                 break;
         }
 
-        GameObject newChatMessageGO = (GameObject)Instantiate(chatMessagePrefab, containerForNewMessage.transform, false);
+        GameObject newChatMessageGO = Instantiate(chatMessagePrefab, containerForNewMessage.transform, false);
 
-        ChatMessageView roomChatMessageView = newChatMessageGO.GetComponent<ChatMessageView>();
-        roomChatMessageView.Setup(chatMessageInfo);
+        ChatMessageView chatMessageView = newChatMessageGO.GetComponent<ChatMessageView>();
+        chatMessageView.Setup(chatMessageInfo);
 
         resetScrollPosition();
 
@@ -426,13 +426,13 @@ public class ChatPanel : EdgePinedPanel
         switch (chatChannelToAddMessage)
         {
             case ChatChannel.Room:
-                roomChatMessages.Add(roomChatMessageView);
+                roomChatMessages.Add(chatMessageView);
                 break;
             case ChatChannel.Global:
-                globalChatMessages.Add(roomChatMessageView);
+                globalChatMessages.Add(chatMessageView);
                 break;
             default:
-                roomChatMessages.Add(roomChatMessageView);
+                roomChatMessages.Add(chatMessageView);
                 break;
         }
     }
