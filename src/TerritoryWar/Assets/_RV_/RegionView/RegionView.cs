@@ -538,7 +538,7 @@ public class RegionView : MonoBehaviour
                 citiesViews[i] = null;
                 if (troops[i].View == null)
                 {
-                    markerPositionIndexes[i] = -1;
+                    markerPositionIndexes[i] = unmarkedPoisitionIndex;
                 }
             }
         }
@@ -639,7 +639,7 @@ public class RegionView : MonoBehaviour
                 troops[i].Destroy();
                 if (citiesViews[troops[i].PlayerId] == null)
                 {
-                    markerPositionIndexes[troops[i].PlayerId] = -1;
+                    markerPositionIndexes[troops[i].PlayerId] = unmarkedPoisitionIndex;
                 }
             }
         }
