@@ -169,8 +169,7 @@ namespace UnityEngine
             {
                 return;
             }
-            object result = Invoke(method, behaviour, null);
-            if (result is IEnumerator routine)
+            if (Invoke(method, behaviour, null) is IEnumerator routine)
             {
                 StartCoroutine(behaviour, routine);
             }
