@@ -217,8 +217,7 @@ namespace UnityEngine.EventSystems
             {
                 return go;
             }
-            GameObject hit = Raycast(Centre(go));
-            return hit ?? go;
+            return Raycast(Centre(go)) ?? go;
         }
 
         internal static bool Click(GameObject go)
