@@ -104,8 +104,7 @@ public class iTween : MonoBehaviour
     {
         if (type == "move")
         {
-            Vector3 start = transform.position;
-            var path = new List<Vector3> { start };
+            var path = new List<Vector3> { transform.position };
             if (args["path"] is Vector3[] pathPoints)
             {
                 path.AddRange(pathPoints);
