@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The game model, saved games and scene loading, results, achievements and the tutorial (issue 4).</summary>
+    /// <summary>The game model, saved games and scene loading, results, achievements and the tutorial.</summary>
     public class ModelTests
     {
         // A game as the program sets one up: a new game on the map, its snapshot changed, then set up from it.
