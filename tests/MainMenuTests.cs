@@ -199,10 +199,10 @@ namespace Tests
                 {
                     while (true)
                     {
-                        HttpListenerContext request = server.GetContext();
+                        HttpListenerContext context = server.GetContext();
                         byte[] body = Encoding.UTF8.GetBytes("<rss><channel>" + feed + "</channel></rss>");
-                        request.Response.OutputStream.Write(body, 0, body.Length);
-                        request.Response.Close();
+                        context.Response.OutputStream.Write(body, 0, body.Length);
+                        context.Response.Close();
                     }
                 }
                 catch (Exception)
