@@ -7,13 +7,13 @@ namespace Host
     /// <summary>The results panel, the tutorial and the achievements of the GamePlay scene.</summary>
     public static class GameResultsBuilder
     {
-        private const string GameRowPrefab = "GUI/Player Game Result Row";
-        private const string SetRowPrefab = "GUI/Player Set Result Row";
+        private const string GameRowPath = "GUI/Player Game Result Row";
+        private const string SetRowPath = "GUI/Player Set Result Row";
 
         public static void Register()
         {
-            Driver.RegisterPrefab(GameRowPrefab, () => Row<PlayerGameResultDataView>("Player Game Result"));
-            Driver.RegisterPrefab(SetRowPrefab, () => Row<PlayerSetResultDataView>("Player Set Result"));
+            Driver.RegisterPrefab(GameRowPath, () => Row<PlayerGameResultDataView>("Player Game Result"));
+            Driver.RegisterPrefab(SetRowPath, () => Row<PlayerSetResultDataView>("Player Set Result"));
         }
 
         public static void Build(GameObject canvas, GameObject sceneRoot)
@@ -66,8 +66,8 @@ namespace Host
             Ui.Set(panel, "PlayersResultsContainer", results.AddComponent<VerticalLayoutGroup>());
             Ui.Set(panel, "nextGameButton", nextGame);
             Ui.Set(panel, "startAgainButton", startAgain);
-            Ui.Set(panel, "PlayerGameResultDataViewPrefab", Driver.Prefab(GameRowPrefab));
-            Ui.Set(panel, "PlayerSetResultDataViewPrefab", Driver.Prefab(SetRowPrefab));
+            Ui.Set(panel, "PlayerGameResultDataViewPrefab", Driver.Prefab(GameRowPath));
+            Ui.Set(panel, "PlayerSetResultDataViewPrefab", Driver.Prefab(SetRowPath));
         }
 
         // A player's row: place, name, VPs, money, troops, regions; the tie markers and the tie-break highlights.
