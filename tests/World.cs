@@ -30,7 +30,7 @@ namespace Tests
             if (scene != null)
             {
                 Driver.LoadScene(scene);
-                Driver.RunSeconds(1f);
+                Driver.RunSeconds(Commands.SettleSeconds);
             }
         }
 
@@ -43,13 +43,13 @@ namespace Tests
 
         public T Get<T>(string path) { return Find(path).GetComponent<T>(); }
 
-        public void Click(string path, float settleSeconds = 1f)
+        public void Click(string path, float settleSeconds = Commands.SettleSeconds)
         {
             Assert.True(Driver.Click(Find(path)), "cannot click " + path);
             Driver.RunSeconds(settleSeconds);
         }
 
-        public void Key(KeyCode key, float settleSeconds = 1f)
+        public void Key(KeyCode key, float settleSeconds = Commands.SettleSeconds)
         {
             Driver.PressKey(key);
             Driver.RunSeconds(settleSeconds);
