@@ -235,7 +235,6 @@ public class CameraScroll : MonoBehaviour
 		this.recalculateScreenWorldSize ();
 		this.transform.position = this.snapCameraPositionToLevelFrame(this.transform.position);
 		this.defaultCameraPositon = this.transform.position;
-		Vector2 screenSize = new Vector2(Screen.width, Screen.height);
 	}
 
 	/// <summary>
